@@ -1,0 +1,236 @@
+using System;
+using System.IO;
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.Webkit;
+using Android.Widget;
+using Android.OS;
+using Android.Views;
+using AndroidX.Core.Content;
+using System.Reflection;
+using System.Threading.Tasks;
+using Microsoft.Maui;
+using Microsoft.Maui.ApplicationModel;
+using Net = Android.Net;
+using Android.Util;
+using GifImageView = Felipecsl.GifImageViewLibrary.GifImageView;
+
+namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
+{
+    [global::Android.App.ActivityAttribute(Theme = "@style/MainTheme", Exported = true, ConfigurationChanges = global::Android.Content.PM.ConfigChanges.Orientation | global::Android.Content.PM.ConfigChanges.ScreenSize, ScreenOrientation = global::Android.Content.PM.ScreenOrientation.Portrait)]
+    public class TeacherEvaluationActivity : Activity
+    {
+        WebView webView;
+        ImageButton btnBack, btnForward, btnClose;
+        GifImageView gifImageView;
+        public static AlertDialog dialog;
+
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+
+            this.RequestWindowFeature(WindowFeatures.NoTitle);
+            this.Window.AddFlags(WindowManagerFlags.Fullscreen | WindowManagerFlags.TurnScreenOn);
+
+            if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+            {
+                var field = typeof(MauiAppCompatActivity).GetField("statusBarHeight",
+                            BindingFlags.NonPublic | BindingFlags.Instance);
+                if (field == null)
+                    field = typeof(MauiAppCompatActivity).GetField("_statusBarHeight",
+                          BindingFlags.NonPublic | BindingFlags.Instance);
+                field?.SetValue(this, 0);
+            }
+            base.OnCreate(savedInstanceState);
+            SetContentView(Resource.Layout.activity_web);
+
+            var metrics = this.Resources.DisplayMetrics;
+            int width = metrics.WidthPixels;
+            int height = metrics.HeightPixels;
+
+            var bgView = new RelativeLayout.LayoutParams(width, height);
+            bgView.AddRule(LayoutRules.AlignParentBottom);
+
+            dialog = new AlertDialog.Builder(this).Create();
+            // xml animation layout
+            var view = (this.GetSystemService(LayoutInflaterService) as LayoutInflater).Inflate(Resource.Layout.loading_image, null);
+            gifImageView = SetAnimatedImage(view.FindViewById<GifImageView>(Resource.Id.custom_gif), "TeacherAnimated.gif");
+            dialog.SetView(view);
+            dialog.Show();
+
+            webView = this.FindViewById<WebView>(Resource.Id.webview);
+            btnBack = this.FindViewById<ImageButton>(Resource.Id.btn_back_webview);
+            btnForward = this.FindViewById<ImageButton>(Resource.Id.btn_forwardWebview);
+            btnClose = this.FindViewById<ImageButton>(Resource.Id.btn_close_webview);
+
+            webView.SetWebViewClient(new WebViewClientClass());
+            webView.Download += MWebview_Download;
+            var pageLink = Intent.GetStringExtra("PageLink");
+            if (!IsWebLink(pageLink))
+            {
+                dialog.Dismiss();
+                Finish();
+                return;
+            }
+            webView.LoadUrl(pageLink);
+
+            WebSettings webSettings = webView.Settings;
+            webSettings.JavaScriptEnabled = true;
+            webSettings.JavaScriptCanOpenWindowsAutomatically = true;
+            webSettings.DomStorageEnabled = true;
+
+            btnBack.Click += BtnBack_Click;
+            btnForward.Click += BtnForward_Click;
+            btnClose.Click += BtnClose_Click;
+        }
+
+        private static bool IsWebLink(string link)
+        {
+            return System.Uri.TryCreate(link, UriKind.Absolute, out var uri)
+                && (uri.Scheme == System.Uri.UriSchemeHttps || uri.Scheme == System.Uri.UriSchemeHttp);
+        }
+
+        void BtnForward_Click(object sender, EventArgs e)
+        {
+            if (webView.CanGoForward())
+            {
+                webView.GoForward();
+            }
+        }
+
+        private void BtnBack_Click(object sender, EventArgs e)
+        {
+            if (webView.CanGoBack())
+            {
+                webView.GoBack();
+            }
+        }
+
+        private void BtnClose_Click(object sender, EventArgs e)
+        {
+            Finish();
+        }
+
+        GifImageView SetAnimatedImage(GifImageView pGifImageView, string pAnimatedGifName)
+        {
+            var cResult = pGifImageView;
+
+            var input = this.Assets.Open(pAnimatedGifName);
+
+            var gifData = ConvertFileToByteArray(input);
+
+            cResult.SetBytes(gifData);
+            cResult.StartAnimation();
+
+            return cResult;
+        }
+        byte[] ConvertFileToByteArray(Stream pInput)
+        {
+
+
+            byte[] buffer = new byte[16 * 1024];
+            using (MemoryStream ms = new MemoryStream())
+            {
+                int read;
+                while ((read = pInput.Read(buffer, 0, buffer.Length)) > 0)
+                {
+                    ms.Write(buffer, 0, read);
+                }
+                return ms.ToArray();
+            }
+        }
+
+        private void MWebview_Download(object sender, DownloadEventArgs e)
+        {
+            var filename = Path.GetFileName(e.Url);
+
+            try
+            {
+                DownloadManager.Request request = new DownloadManager.Request(Net.Uri.Parse(e.Url));
+                MimeTypeMap mtm = MimeTypeMap.Singleton;
+                var file = MimeTypeMap.GetFileExtensionFromUrl(e.Url);
+                var Mimetype = mtm.GetMimeTypeFromExtension(file);
+                request.SetMimeType(Mimetype);
+                request.SetNotificationVisibility(DownloadVisibility.VisibleNotifyCompleted);
+                request.SetDestinationInExternalPublicDir(Android.OS.Environment.DirectoryDownloads, filename);
+                request.SetTitle(filename);
+                request.SetDescription("Downloading");
+                request.SetAllowedNetworkTypes(DownloadNetwork.Wifi | DownloadNetwork.Mobile);
+                request.SetRequiresCharging(false);
+                request.SetAllowedOverMetered(true);
+                request.SetAllowedOverRoaming(true);
+
+                if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == global::Android.Content.PM.Permission.Granted)
+                {
+                    var dlManager = (DownloadManager)GetSystemService(Context.DownloadService);
+                    dlManager.Enqueue(request);
+
+                    Toast.MakeText(ApplicationContext, "File Downloaded", ToastLength.Long).Show();
+
+                }
+                else
+                {
+                    Permissions.RequestAsync<Permissions.StorageWrite>();
+                    if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == global::Android.Content.PM.Permission.Granted)
+                    {
+                        var dlManager = (DownloadManager)GetSystemService(Context.DownloadService);
+                        dlManager.Enqueue(request);
+
+                        Toast.MakeText(ApplicationContext, "File Downloaded", ToastLength.Long).Show();
+                    }
+                    else
+                    {
+                        Toast.MakeText(ApplicationContext, "File not downloaded", ToastLength.Long).Show();
+                    }
+                }
+
+            }
+            catch (Exception ex)
+            {
+                Toast.MakeText(ApplicationContext, "Fail Download File", ToastLength.Long).Show();
+            }
+        }
+
+        internal class WebViewClientClass : WebViewClient
+        {
+            bool redirect = false;
+            bool loadingFinished = true;
+            public override bool ShouldOverrideUrlLoading(global::Android.Webkit.WebView view, IWebResourceRequest request)
+            {
+                if (!loadingFinished)
+                {
+                    redirect = true;
+                }
+
+                loadingFinished = false;
+
+                view.LoadUrl(request.Url.ToString());
+                return true;
+            }
+            public override void OnPageStarted(global::Android.Webkit.WebView view, string url, Android.Graphics.Bitmap favicon)
+            {
+                base.OnPageStarted(view, url, favicon);
+                loadingFinished = false;
+            }
+            public override async void OnPageFinished(global::Android.Webkit.WebView view, string url)
+            {
+                if (!redirect)
+                {
+                    loadingFinished = true;
+                    await Task.Delay(2000);
+                    TeacherEvaluationActivity.dialog.Hide();
+                }
+                else
+                {
+                    redirect = false;
+                }
+            }
+
+
+            public override void OnReceivedSslError(global::Android.Webkit.WebView view, SslErrorHandler handler, Android.Net.Http.SslError error)
+            {
+                base.OnReceivedSslError(view, handler, error);
+            }
+        }
+    }
+}
