@@ -11,7 +11,6 @@ using MiroLia.Platforms.Android.CustomRenderers.CustomLocalization;
 using Microsoft.Identity.Client;
 using Microsoft.Maui;
 using MiroLia.Droid.CustomRenderers.CustomHttpClient;
-using MiroLia.Android.CustomRenderers.CustomBackground;
 using MiroLia.Droid.CustomRenderers.CustomBackground;
 
 namespace MiroLia

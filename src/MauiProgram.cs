@@ -1,6 +1,5 @@
 using Camera.MAUI;
 using CommunityToolkit.Maui;
-using CommunityToolkit.Maui.Core;
 using MiroLia.Appointment.ViewModels;
 using MiroLia.CourseAssignment.ViewModel;
 using MiroLia.CourseStudent.ViewModel;

@@ -27,7 +27,7 @@ namespace MiroLia.Services
             string releaseId = "com.example.MiroLia";
             bool IsAndroid = DeviceInfo.Current.Platform == DevicePlatform.Android;
 
-            string url = (IsAndroid) ? "https://play.google.com/store/apps/details?id=" + releaseId : "http://itunes.apple.com/lookup?bundleId=" + releaseId;
+            string url = (IsAndroid) ? GeneralSetting.urlPlayStore + releaseId : GeneralSetting.urlAppStore + releaseId;
 
             using (var httpClient = new HttpClient())
             {

@@ -24,7 +24,7 @@ namespace MiroLia.Utilities
             string FinalLanguage = "en";
             string InitialLanguage = "es";
 
-            string GoogleURL = $"https://translate.googleapis.com/translate_a/single?client=gtx&sl={InitialLanguage}&tl={FinalLanguage}&dt=t&q={HttpUtility.UrlEncode(Word)}";
+            string GoogleURL = $"{Services.GeneralSetting.urlTranslate}?client=gtx&sl={InitialLanguage}&tl={FinalLanguage}&dt=t&q={HttpUtility.UrlEncode(Word)}";
             WebClient webClient = new WebClient
             {
                 Encoding = System.Text.Encoding.UTF8

@@ -1,8 +1,6 @@
 using MiroLia.Models;
 using MiroLia.Resources.Strings;
-using CommunityToolkit.Maui.Alerts;
 using System.Collections.ObjectModel;
-using CommunityToolkit.Maui.Core;
 
 namespace MiroLia.Views;
 

@@ -1,15 +1,8 @@
-using MiroLia.HelpComponents;
 using CommunityToolkit.Maui;
-using CommunityToolkit.Maui.Core;
-using MiroLia.Broadcast.ViewModel;
 using CommunityToolkit.Maui.Views;
 using MiroLia.Models;
 using System;
 using Microsoft.Maui.Controls;
-using CommunityToolkit.Maui.Extensions;
-using CommunityToolkit.Maui.Layouts;
-using CommunityToolkit.Maui.Alerts;
-using MiroLia.HelpComponents.Student_Components;
 using MiroLia.Interfaces;
 using MiroLia.Resources.Strings;
 using MiroLia.CourseStudent.ViewModel;

@@ -3,7 +3,6 @@ using CommunityToolkit.Maui.Views;
 using MiroLia.Interfaces;
 using MiroLia.Models;
 using MiroLia.PortalPageView.Models;
-using MiroLia.PortalPageView.Services;
 using MiroLia.PortalPageView.ViewModel;
 using MiroLia.Resources.Strings;
 using MiroLia.Services;
@@ -36,6 +35,7 @@ public partial class HomePage : ContentView
     public HomePage()
     {
         InitializeComponent();
+        OnboardingPage();
         _appVersionService = new AppVersionService();
         // Not awaited. Only the part before its first await runs before the constructor continues,
         // and the store alert may appear after the page is built.

@@ -38,6 +38,6 @@ public partial class InformationEventPage : ContentPage
 
     private void InitializeLabel()
     {
-        lblDetails.Text = Resources.Strings.AppResources.Detailslbl;
+        lblDetails.Text = MiroLia.Resources.Strings.AppResources.Detailslbl;
     }
 }

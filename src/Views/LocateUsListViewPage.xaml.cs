@@ -13,14 +13,14 @@ public partial class LocateUsListViewPage : ContentPage
 	public LocateUsListViewPage()
 	{
 		InitializeComponent();
-        Title = Resources.Strings.AppResources.LocateArea;
-        LocateMessageLbl.Text = Resources.Strings.AppResources.LocateViewMessage;
+        Title = MiroLia.Resources.Strings.AppResources.LocateArea;
+        LocateMessageLbl.Text = MiroLia.Resources.Strings.AppResources.LocateViewMessage;
 
         Items = new ObservableCollection<ListViewClass>
         {
-            new ListViewClass { RowId = 1, RowText = Resources.Strings.AppResources.SanPedroCenter, RowDetail = Resources.Strings.AppResources.CampusSanPedroDirection },
-            new ListViewClass { RowId = 2, RowText = Resources.Strings.AppResources.HerediaCenter, RowDetail = Resources.Strings.AppResources.CampusHerediaDirection },
-            new ListViewClass { RowId = 3, RowText = Resources.Strings.AppResources.PostgraduateCenter, RowDetail = Resources.Strings.AppResources.CentroPosgradosDirection },
+            new ListViewClass { RowId = 1, RowText = MiroLia.Resources.Strings.AppResources.SanPedroCenter, RowDetail = MiroLia.Resources.Strings.AppResources.CampusSanPedroDirection },
+            new ListViewClass { RowId = 2, RowText = MiroLia.Resources.Strings.AppResources.HerediaCenter, RowDetail = MiroLia.Resources.Strings.AppResources.CampusHerediaDirection },
+            new ListViewClass { RowId = 3, RowText = MiroLia.Resources.Strings.AppResources.PostgraduateCenter, RowDetail = MiroLia.Resources.Strings.AppResources.CentroPosgradosDirection },
         };
 
 		MyListView.ItemsSource = Items;
@@ -51,7 +51,7 @@ public partial class LocateUsListViewPage : ContentPage
                 catch (Exception ex)
                 {
                     var errorMessage = ex.Message;
-                    await DisplayAlert("Error", Resources.Strings.AppResources.ErrorOpeningLocations, "Ok");
+                    await DisplayAlert("Error", MiroLia.Resources.Strings.AppResources.ErrorOpeningLocations, "Ok");
                 }
                 break;
             case 2:
@@ -62,7 +62,7 @@ public partial class LocateUsListViewPage : ContentPage
                 catch (Exception ex)
                 {
                     var errorMessage = ex.Message;
-                    await DisplayAlert("Error", Resources.Strings.AppResources.ErrorOpeningLocations, "Ok");
+                    await DisplayAlert("Error", MiroLia.Resources.Strings.AppResources.ErrorOpeningLocations, "Ok");
                 }
                 break;
             case 3:
@@ -73,12 +73,12 @@ public partial class LocateUsListViewPage : ContentPage
                 catch (Exception ex)
                 {
                     var errorMessage = ex.Message;
-                    await DisplayAlert("Error", Resources.Strings.AppResources.ErrorOpeningLocations, "Ok");
+                    await DisplayAlert("Error", MiroLia.Resources.Strings.AppResources.ErrorOpeningLocations, "Ok");
                 }
                 break;
             // Reached for any RowId other than 1, 2 or 3.
             default:
-                await DisplayAlert("Error", Resources.Strings.AppResources.ErrorHandlingUserAction, "Ok");
+                await DisplayAlert("Error", MiroLia.Resources.Strings.AppResources.ErrorHandlingUserAction, "Ok");
                 break;
         }
 

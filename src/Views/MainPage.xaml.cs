@@ -4,16 +4,11 @@ using Camera.MAUI;
 using MiroLia.Helpers;
 using MiroLia.Models;
 using MiroLia.Services;
-using MiroLia.Services.Apis;
-using MiroLia.Views.StudentApplicationPages;
 using Firebase.Messaging;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
-using Notificaciones;
 using MiroLia.Resources.Strings;
 using Application = Microsoft.Maui.Controls.Application;
-using APIServices.Services.Apis;
-using Parameter = APIServices.Parameter;
 namespace MiroLia.Views;
 
 public partial class MainPage : ContentPage

@@ -1,4 +1,3 @@
-using pages;
 using Microsoft.Maui.ApplicationModel;
 using System.Text.RegularExpressions;
 

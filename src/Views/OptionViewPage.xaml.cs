@@ -1,6 +1,5 @@
 using MiroLia.Resources.Strings;
 using MiroLia.Utilities;
-using MiroLia.ViewModels;
 using Microsoft.AppCenter.Analytics;
 using Microsoft.AppCenter.Crashes;
 using Microsoft.Maui.ApplicationModel.Communication;

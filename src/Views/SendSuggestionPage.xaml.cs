@@ -92,7 +92,7 @@ public partial class SendSuggestionPage : ContentPage
 
     private async void SendMessage(Message pMessage)
     {
-        
+        await App.GraphClient.Me.SendMail(pMessage, true).Request().PostAsync();
     }
 
     private OAuthSettings GetAplicationSettings()

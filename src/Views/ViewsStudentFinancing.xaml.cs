@@ -1,5 +1,4 @@
 using MiroLia.StudentFinancing.ViewModel;
-using MiroLia.StudentFinancing.Model;
 namespace MiroLia.Views;
 public partial class StudentFinancing : ContentPage
 {

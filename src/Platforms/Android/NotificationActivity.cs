@@ -13,6 +13,9 @@ using Microsoft.Maui.Controls.Platform;
 using Microsoft.Maui.Platform;
 using Application = Microsoft.Maui.Controls.Application;
 using MiroLia.Models;
+using Button = Android.Widget.Button;
+using Color = Android.Graphics.Color;
+using TextAlignment = Android.Views.TextAlignment;
 
 namespace MiroLia.Platforms.Android
 {

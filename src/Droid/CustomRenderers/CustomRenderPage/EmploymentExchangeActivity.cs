@@ -3,14 +3,11 @@ using Android.Content;
 using Android.OS;
 using Android.Webkit;
 using Android.Widget;
-using Android.Provider;
 using MiroLia.Droid;
 using Android.Views;
 using static Android.Views.View;
 using System;
-using Java.IO;
 using AndroidX.Core.Content;
-using static Android.Icu.Text.CaseMap;
 using Android.Net;
 using Microsoft.Maui.ApplicationModel;
 using System.Reflection;
@@ -18,6 +15,9 @@ using Android.Graphics;
 using Android.Util;
 using Api = Android;
 using Path = System.IO.Path;
+using WebView = Android.Webkit.WebView;
+using ImageButton = Android.Widget.ImageButton;
+using View = Android.Views.View;
 
 namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
 {

@@ -3,18 +3,18 @@ using Android.Content;
 using Android.OS;
 using Android.Webkit;
 using Android.Widget;
-using Android.Provider;
 using MiroLia.Droid;
 using System;
 using System.Reflection;
-using Java.IO;
 using Android.Graphics;
 using Android.Util;
 using Android.Views;
 using AndroidX.Core.Content;
 using Api = Android;
-using static Android.Icu.Text.CaseMap;
 using Microsoft.Maui.ApplicationModel;
+using WebView = Android.Webkit.WebView;
+using ImageButton = Android.Widget.ImageButton;
+using View = Android.Views.View;
 
 namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
 {

@@ -14,9 +14,11 @@ using Android.Webkit;
 using Android.Widget;
 using AndroidX.Core.App;
 using AndroidX.Core.Content;
-using MiroLia.Globals;
 using Felipecsl.GifImageViewLibrary;
 using Microsoft.Maui.ApplicationModel;
+using WebView = Android.Webkit.WebView;
+using ImageButton = Android.Widget.ImageButton;
+using View = Android.Views.View;
 
 namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
 {
@@ -40,7 +42,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 fi?.SetValue(this, 0);
             }
             base.OnCreate(savedInstanceState);
-            SetContentView(MiroLia.Droid.Resource.Layout.Activity_AppWeb);
+            SetContentView(Resource.Layout.Activity_AppWeb);
 
             // Get the screen size.
             Android.Util.DisplayMetrics windowManager = this.Resources.DisplayMetrics;

@@ -10,12 +10,14 @@ using AndroidX.Core.Content;
 using Android.Views;
 using Android.Webkit;
 using Android.Widget;
-using MiroLia.Globals;
 using Felipecsl.GifImageViewLibrary;
 using Microsoft.Maui.ApplicationModel;
 using System;
 using System.IO;
 using System.Threading.Tasks;
+using WebView = Android.Webkit.WebView;
+using ImageButton = Android.Widget.ImageButton;
+using View = Android.Views.View;
 
 namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
 {
@@ -39,7 +41,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 fi?.SetValue(this, 0);
             }
             base.OnCreate(savedInstanceState);
-            SetContentView(MiroLia.Droid.Resource.Layout.Activity_AppWeb);
+            SetContentView(Resource.Layout.Activity_AppWeb);
 
             // Get the screen size.
             Android.Util.DisplayMetrics windowManager = this.Resources.DisplayMetrics;

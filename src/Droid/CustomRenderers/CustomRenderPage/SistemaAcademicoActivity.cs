@@ -16,6 +16,8 @@ using System.Reflection;
 using System.Threading.Tasks;
 using Application = Android.App.Application;
 using DownloadEventArgs = Android.Webkit.DownloadEventArgs;
+using WebView = Android.Webkit.WebView;
+using ImageButton = Android.Widget.ImageButton;
 
 
 namespace MiroLia.Droid.CustomRenderers.CustomRenderPage

@@ -13,6 +13,8 @@ using AndroidX.Core.Content;
 using Microsoft.Maui;
 using Microsoft.Maui.ApplicationModel;
 using Net = Android.Net;
+using WebView = Android.Webkit.WebView;
+using ImageButton = Android.Widget.ImageButton;
 
 namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
 {

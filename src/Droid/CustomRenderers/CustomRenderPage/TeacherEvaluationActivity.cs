@@ -15,6 +15,8 @@ using Microsoft.Maui.ApplicationModel;
 using Net = Android.Net;
 using Android.Util;
 using GifImageView = Felipecsl.GifImageViewLibrary.GifImageView;
+using WebView = Android.Webkit.WebView;
+using ImageButton = Android.Widget.ImageButton;
 
 namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
 {

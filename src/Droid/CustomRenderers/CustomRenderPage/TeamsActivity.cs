@@ -14,6 +14,8 @@ using Microsoft.Maui;
 using Microsoft.Maui.ApplicationModel;
 using Net = Android.Net;
 using Android.Util;
+using WebView = Android.Webkit.WebView;
+using ImageButton = Android.Widget.ImageButton;
 
 namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
 {

@@ -1,7 +1,7 @@
 using Android.Content;
 using Android.OS;
 using MiroLia.Interfaces;
-using MiroLia.Droid.CustomRenderers.CustomRenderPage;
+using MiroLia.Platforms.Android.CustomRenderers.CustomRenderPage;
 
 namespace MiroLia.Platforms.Android.CustomRenderers.CustomBackground
 {
@@ -25,8 +25,8 @@ namespace MiroLia.Platforms.Android.CustomRenderers.CustomBackground
         /// <param name="pPage"></param>
         public void OpenPortalStudent(string pPage)
         {
-            // This opens CampusVirtualActivity, which reads the link from the "PageLink" extra.
-            Intent intent = new Intent(global::Android.App.Application.Context, typeof(CampusVirtualActivity));
+            // This opens PortalStudentActivity, which reads the link from the "PageLink" extra.
+            Intent intent = new Intent(global::Android.App.Application.Context, typeof(PortalStudentActivity));
             // NewTask is required because the application context has no activity stack of its
             // own.
             intent.SetFlags(ActivityFlags.NewTask);

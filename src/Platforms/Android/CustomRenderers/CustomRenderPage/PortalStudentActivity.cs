@@ -11,7 +11,6 @@ using Android.Views;
 using Android.Webkit;
 using Android.Widget;
 using AndroidX.Core.Content;
-using Java.IO;
 using Microsoft.Maui;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Storage;
@@ -21,6 +20,7 @@ using Microsoft.Maui.Platform;
 using Application = Microsoft.Maui.Controls.Application;
 using Color = Android.Graphics.Color;
 using WebView = Android.Webkit.WebView;
+using ImageButton = Android.Widget.ImageButton;
 
 
 

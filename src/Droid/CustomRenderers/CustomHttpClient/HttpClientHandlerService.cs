@@ -1,0 +1,11 @@
+using MiroLia.Interfaces;
+
+namespace MiroLia.Droid.CustomRenderers.CustomHttpClient
+{
+    /// <summary>
+    /// Manejador HTTP de Android
+    /// </summary>
+    public class HttpClientHandlerService : IHttpClientHandlerService
+    {
+    }
+}
