@@ -41,6 +41,7 @@ namespace Microsoft.Maui
         {
             DispatcherProvider.SetCurrent(DeviceDispatcher.Provider);
             DeviceEssentials.Install(GetType().Assembly);
+            Microsoft.Maui.Controls.DependencyService.Register<Microsoft.Maui.Controls.Internals.IFontNamedSizeService, DeviceFontSizes>();
             var mauiApp = CreateMauiApp();
             Services = mauiApp.Services;
             IPlatformApplication.Current = this;
@@ -59,6 +60,24 @@ namespace Microsoft.Maui
             window.Created();
             window.Activated();
         }
+    }
+
+    /// <summary>Android's sizes, in sp, for the named font sizes the XAML uses.</summary>
+    sealed class DeviceFontSizes : Microsoft.Maui.Controls.Internals.IFontNamedSizeService
+    {
+        public double GetNamedSize(Microsoft.Maui.Controls.NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+        {
+            Microsoft.Maui.Controls.NamedSize.Micro => 10,
+            Microsoft.Maui.Controls.NamedSize.Small => 14,
+            Microsoft.Maui.Controls.NamedSize.Medium => 17,
+            Microsoft.Maui.Controls.NamedSize.Large => 22,
+            Microsoft.Maui.Controls.NamedSize.Body => 16,
+            Microsoft.Maui.Controls.NamedSize.Header => 96,
+            Microsoft.Maui.Controls.NamedSize.Title => 24,
+            Microsoft.Maui.Controls.NamedSize.Subtitle => 16,
+            Microsoft.Maui.Controls.NamedSize.Caption => 12,
+            _ => 14,
+        };
     }
 
     /// <summary>Runs dispatched work at once, on the calling thread; its timers are real timers.</summary>
