@@ -1,5 +1,5 @@
 // Stands in for Microsoft.AppCenter, .Analytics and .Crashes (not served): the log, tracked events
-// and errors are written to the console; an unhandled exception is kept in a file as the crash
+// and errors are written to the console; an unhandled exception is kept in the device cache as the crash
 // report of the next session, sent (to the console) once the user confirms.
 namespace Microsoft.AppCenter
 {
@@ -81,8 +81,8 @@ namespace Microsoft.AppCenter.Crashes
 
     public static class Crashes
     {
-        // El informe de la sesión anterior: hora del fallo, hilo y traza, una línea cada uno.
-        private static readonly string _crashFile = Path.Combine(Path.GetTempPath(), "AppCenter", AppDomain.CurrentDomain.FriendlyName + ".crash");
+        // El informe de la sesión anterior, en la caché del dispositivo: hora del fallo, hilo y traza, una línea cada uno.
+        private static string _crashFile => Path.Combine(Microsoft.Maui.Storage.FileSystem.CacheDirectory, "appcenter.crash");
         private static readonly ErrorReport _lastSession = ReadCrashFile();
         private static ErrorReport _pending = _lastSession;
         private static ShouldAwaitUserConfirmationCallback _shouldAwait;
@@ -158,7 +158,6 @@ namespace Microsoft.AppCenter.Crashes
 
         private static void WriteCrashFile(Exception exception)
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(_crashFile));
             File.WriteAllLines(_crashFile, new[] { DateTimeOffset.Now.ToString("o"), Thread.CurrentThread.Name ?? "main", exception?.ToString() ?? "" });
         }
 
