@@ -226,7 +226,7 @@ namespace MiroLia.Views
                     // Set only after a photo is chosen; the finally block clears it on success, on
                     // failure and on cancel.
                     IsBusy = true;
-                    var photoStream = await result.OpenReadAsync();
+                    var photoStream = File.OpenRead(result.FullPath);
                     var mStream = new MemoryStream();
                     photoStream.CopyTo(mStream);
                     // The bytes are copied out so the upload gets a new stream that starts at
