@@ -46,8 +46,19 @@ namespace Microsoft.Maui
             Services = mauiApp.Services;
             IPlatformApplication.Current = this;
             Application = Services.GetRequiredService<IApplication>();
+            // Como en Android, la aplicación recibe su handler con el contexto raíz: de él sacan
+            // las vistas sin handler propio el administrador de animaciones (FadeTo, ScaleTo).
+            Application.Handler = new ApplicationHost(new MauiContext(Services));
             base.OnCreate();
         }
+    }
+
+    /// <summary>The application's handler: only carries the root MauiContext.</summary>
+    sealed class ApplicationHost : Microsoft.Maui.Handlers.ElementHandler<IApplication, object>
+    {
+        public ApplicationHost(IMauiContext context) : base(new PropertyMapper<IApplication>()) => SetMauiContext(context);
+
+        protected override object CreatePlatformElement() => new object();
     }
 
     public class MauiAppCompatActivity : AppCompatActivity
