@@ -22,6 +22,9 @@ public static class AppRun
     /// y, con tourSeen, el recorrido inicial ya se vio.</summary>
     public static Page Start(string email = null, bool tourSeen = true)
     {
+        // La app corre como en el dispositivo, sin el contexto de xunit que espera a cada async void
+        // (una alerta sin contestar nunca termina).
+        SynchronizationContext.SetSynchronizationContext(null);
         _server?.StopAsync().Wait();
         _server = StubServer.Build(new[] { "--urls", "http://127.0.0.1:0" });
         _server.StartAsync().Wait();
