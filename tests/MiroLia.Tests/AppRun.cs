@@ -4,6 +4,7 @@ using Android.Runtime;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Identity.Client;
 using MiroLia.Example;
+using MiroLia.PortalPageView.Models;
 using MiroLia.Views;
 using Stubs.Server;
 using Popup = CommunityToolkit.Maui.Views.Popup;
@@ -58,6 +59,21 @@ public static class AppRun
         login.LogInTapGestureRecognizer_Tapped(login, EventArgs.Empty);
         Screen.WaitFor(() => Screen.Current is not MainPage || AndroidHost.Alerts.Count > 0);
         return Screen.Current;
+    }
+
+    /// <summary>Espera y devuelve la página de tipo T que la app muestra.</summary>
+    public static T Shown<T>() where T : Page
+    {
+        Assert.True(Screen.WaitFor(() => Screen.Current is T), Screen.Print());
+        return (T)Screen.Current;
+    }
+
+    /// <summary>Toca una opción del menú del inicio como el usuario (el toque de la etiqueta de su fila).</summary>
+    public static void TapOption(Page portal, PortalPageOptions option)
+    {
+        var home = Find<HomePage>(portal, "homePage");
+        var row = Find<CollectionView>(home, "collectionOptions").ItemsSource.Cast<EPortalPage>().Single(p => p.Id == (int)option);
+        Tap(home, "OptionTapGestureRecognizer_Tapped", new Label { BindingContext = row });
     }
 
     /// <summary>Espera y devuelve la única alerta pedida.</summary>

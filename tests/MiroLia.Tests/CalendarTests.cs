@@ -11,12 +11,6 @@ public class CalendarTests
 {
     const string Ana = "ana.mora@university.example";
 
-    static T Pushed<T>() where T : Page
-    {
-        Assert.True(Screen.WaitFor(() => Screen.Current is T), "no " + typeof(T).Name + " over " + Screen.Current?.GetType().Name);
-        return (T)Screen.Current;
-    }
-
     static List<string> Rows(Calendar calendar) => calendar.EventsSection.Children.OfType<Element>().Select(v => string.Join(" | ", Screen.Texts(v))).ToList();
 
     // Institucional (pestaña del portal): eventos del servidor agrupados por instante, un día con
@@ -46,7 +40,7 @@ public class CalendarTests
             calendar.SelectedDate = day;
             var item = ((System.Collections.IList)list.ItemsSource)[index];
             AppRun.Tap(page, "showMore_Clicked", new Label { BindingContext = item });
-            var detail = Pushed<InformationEventPage>();
+            var detail = AppRun.Shown<InformationEventPage>();
             detail.Navigation.PopAsync().Wait();
             return string.Join(" / ", Screen.Texts(detail)) + " img=" + AppRun.Find<Image>(detail, "imgEventImage").Source;
         }
@@ -63,7 +57,7 @@ public class CalendarTests
         var portal = AppRun.Start(Ana);
         AppRun.Tap(portal, "OnPerfilTapped");
         AppRun.Tap(AppRun.Find<UserInformationPage>(portal, "profilePage"), "CalendarTapGestureRecognizer_Tapped");
-        var calendar = Find<Calendar>(Pushed<AssigmentCalendarPage>());
+        var calendar = Find<Calendar>(AppRun.Shown<AssigmentCalendarPage>());
 
         Assert.Equal(new[] { "No hay eventos" }, Rows(calendar));
         calendar.SelectedDate = new DateTime(2025, 3, 12);
@@ -88,8 +82,8 @@ public class CalendarTests
         var portal = AppRun.Start(Ana);
         AppRun.Tap(portal, "OnPerfilTapped");
         AppRun.Tap(AppRun.Find<UserInformationPage>(portal, "profilePage"), "CourseTapGestureRecognizer_Tapped");
-        AppRun.Tap(Pushed<CourseStudentViewPage>(), "Assignments_Clicked");
-        var rows = Screen.Texts(Pushed<CourseAssignmentPage>());
+        AppRun.Tap(AppRun.Shown<CourseStudentViewPage>(), "Assignments_Clicked");
+        var rows = Screen.Texts(AppRun.Shown<CourseAssignmentPage>());
         Assert.Equal(3, rows.Count);
         Assert.All(rows, r => Assert.DoesNotContain("Quiz", r));
         Assert.Contains(rows, r => r.Contains("Proyecto final"));
@@ -106,7 +100,7 @@ public class CalendarTests
         var list = AppRun.Find<ListView>(campuses, "MyListView");
         Assert.Equal(new[] { "Sede San Pedro", "Sede Heredia" }, Screen.Texts(list));
         AppRun.Tap(campuses, "Handle_ItemTapped", list, new ItemTappedEventArgs(null, campuses.Items[0], 0));
-        var map = Pushed<UniversityMapViewPage>();
+        var map = AppRun.Shown<UniversityMapViewPage>();
 
         var picker = AppRun.Find<Picker>(map, "pickerTo");
         Assert.Equal(new[] { "Edificio A", "Edificio B", "STEM Center" }, picker.GetItemsAsArray());

@@ -20,15 +20,6 @@ public class HomeTests
     static void TapRow(Page page, ListViewClass row) =>
         AppRun.Tap(page, "Handle_ItemTapped", page.FindByName("MyListView"), new ItemTappedEventArgs(null, row, 0));
 
-    static void TapOption(HomePage home, EPortalPage option) =>
-        AppRun.Tap(home, "OptionTapGestureRecognizer_Tapped", new Label { BindingContext = option });
-
-    static T Shown<T>() where T : Page
-    {
-        Assert.True(Screen.WaitFor(() => Screen.Current is T), Screen.Print());
-        return (T)Screen.Current;
-    }
-
     static List<string> Opened(int count)
     {
         Assert.True(Screen.WaitFor(() => AndroidHost.Opened.Count >= count), Screen.Print());
@@ -45,15 +36,15 @@ public class HomeTests
         Assert.All(AndroidHost.Opened, o => Assert.Equal("browser", o.By));
 
         AppRun.Tap(login, "LocationsImageButton_Clicked");
-        var locate = Shown<LocateUsListViewPage>();
+        var locate = AppRun.Shown<LocateUsListViewPage>();
         AndroidHost.Opened.Clear();
         foreach (var campus in locate.Items)
             TapRow(locate, campus);
         Assert.Equal(new[] { "maps geo:9.933579772873717,-84.03476353952485", "maps geo:9.997917966996287,-84.12220574685838", "maps geo:9.93628861943671,-84.05079721974691" }, Opened(3).Select(o => o.Split('?')[0]));
 
         locate.Navigation.PopAsync();
-        AppRun.Tap(Shown<MainPage>(), "ContactImageButton_Clicked");
-        var contact = Shown<ContactUsListViewPage>();
+        AppRun.Tap(AppRun.Shown<MainPage>(), "ContactImageButton_Clicked");
+        var contact = AppRun.Shown<ContactUsListViewPage>();
         AndroidHost.Opened.Clear();
         TapRow(contact, contact.Items[0]); // sin WhatsApp instalado: alerta
         var alert = AppRun.Alert();
@@ -89,7 +80,7 @@ public class HomeTests
     public void FirstRunTourOpensOnceAndClosesBySkipOrEnd()
     {
         AppRun.Start(Ana, tourSeen: false);
-        var tour = Shown<OnboardingPage>();
+        var tour = AppRun.Shown<OnboardingPage>();
         var marker = Path.Combine(AndroidHost.DataDirectory, "files", "OnboardingShowed.txt");
         Assert.True(File.Exists(marker));
         var next = AppRun.Find<Button>(tour, "btnSkip");
@@ -98,15 +89,15 @@ public class HomeTests
             next.SendClicked();
         Assert.Equal((5, "Listo"), (AppRun.Find<CarouselView>(tour, "carouselOnboarding").Position, next.Text));
         next.SendClicked();
-        Shown<PortalPage>();
+        AppRun.Shown<PortalPage>();
 
         AppRun.Restart();
         Assert.False(Screen.WaitFor(() => Screen.Current is OnboardingPage, 1));
 
         File.Delete(marker); // vuelve a abrirse; "Omitir" lo cierra desde la primera
         AppRun.Restart();
-        AppRun.Find<Button>(Shown<OnboardingPage>(), "btnEndTour").SendClicked();
-        Shown<PortalPage>();
+        AppRun.Find<Button>(AppRun.Shown<OnboardingPage>(), "btnEndTour").SendClicked();
+        AppRun.Shown<PortalPage>();
     }
 
     [Fact]
@@ -163,8 +154,9 @@ public class HomeTests
         }
     }
 
+    // Cada opción llega a su destino en PlatformTests; aquí, la búsqueda del menú.
     [Fact]
-    public void MenuSearchFiltersAndEachOptionReachesItsTarget()
+    public void MenuSearchFiltersTheOptions()
     {
         var home = Home(AppRun.Start(Ana));
         var options = AppRun.Find<CollectionView>(home, "collectionOptions");
@@ -172,42 +164,14 @@ public class HomeTests
         search.Text = "CAMPUS";
         Assert.Equal(new[] { "Campus Virtual" }, Screen.Texts(options));
         search.Text = "";
-        var all = Assert.IsAssignableFrom<IEnumerable<EPortalPage>>(options.ItemsSource).ToList();
-
-        var reached = new List<string>();
-        foreach (var option in all)
-        {
-            AndroidHost.Activities.Clear();
-            AndroidHost.Opened.Clear();
-            TapOption(home, option);
-            if (Popup.Current is { } popup)
-            {
-                reached.Add(popup.GetType().Name);
-                AppRun.Tap(popup, "PortalPageOnlineEnrollmentTapGestureRecognizer_Tapped");
-                popup.Close();
-            }
-            if (Screen.Current is not PortalPage)
-            {
-                reached.Add(Screen.Current.GetType().Name);
-                Screen.Current.Navigation.PopAsync();
-            }
-            reached.AddRange(AndroidHost.Activities.Select(a => a.GetType().Name + " " + new Uri(a.Intent.GetStringExtra("PageLink")).Host)
-                .Concat(AndroidHost.Opened.Select(o => o.By + " " + new Uri(o.Target).Host)));
-        }
-        Assert.Equal(new[]
-        {
-            "PortalStudentActivity virtual.campus.example", "customtab teams.microsoft.com",
-            "AcademicSystemPopUp", "SistemaAcademicoActivity enrollment.school.example",
-            "PortalStudentActivity students.campus.example", "TeacherEvaluationActivity app.campus.example",
-            "EmailActivity outlook.office365.com", "LibrariesListViewPage", "EmploymentExchangeActivity www.elempleo.com",
-        }, reached);
+        Assert.Equal(8, Screen.Texts(options).Count);
     }
 
     [Fact]
     public void LibrariesOpenTheirLinksAndThesisSearchEscapesItsTerm()
     {
-        TapOption(Home(AppRun.Start(Ana)), new EPortalPage { Id = (int)PortalPageOptions.Librarian });
-        var libraries = Shown<LibrariesListViewPage>();
+        AppRun.TapOption(AppRun.Start(Ana), PortalPageOptions.Librarian);
+        var libraries = AppRun.Shown<LibrariesListViewPage>();
         AndroidHost.Activities.Clear();
         foreach (var row in libraries.Items)
             TapRow(libraries, row);
@@ -215,7 +179,7 @@ public class HomeTests
         Assert.Equal(new[] { "ebsco.php", "elibro.php", "master_lex.php", "tirantlatam.php", "alphacloud.php", "ebooks7-24.php", "http://library.university.example/catalog/" },
             AndroidHost.Activities.Select(a => a.Intent.GetStringExtra("PageLink").Replace("https://app.university.example/servicios-virtuales/", "")));
 
-        var thesis = Shown<TesisSearch>();
+        var thesis = AppRun.Shown<TesisSearch>();
         AndroidHost.Activities.Clear();
         AppRun.Tap(thesis, "buttonSearch_Clicked");
         var alert = AppRun.Alert();

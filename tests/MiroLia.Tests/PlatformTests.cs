@@ -19,26 +19,18 @@ public class PlatformTests
     const string TeamsLink = "https://teams.microsoft.com/_#/?lm=deeplink&lmsrc=officeWaffle";
     const string DriveLink = "https://drive.campus.example/_layouts/15/MySite.aspx?MySiteRedirect=AllDocuments";
 
-    // Toca la opción del menú del inicio como el usuario (la fila pasa por el toque de su etiqueta).
-    static void Option(Page portal, PortalPageOptions option)
-    {
-        var home = AppRun.Find<HomePage>(portal, "homePage");
-        var row = AppRun.Find<CollectionView>(home, "collectionOptions").ItemsSource.Cast<EPortalPage>().Single(p => p.Id == (int)option);
-        AppRun.Tap(home, "OptionTapGestureRecognizer_Tapped", new Label { BindingContext = row });
-    }
-
     // Lo que toca el usuario para llegar a cada página web, desde el inicio.
     static void Open(Page portal, string what)
     {
         switch (what)
         {
             case "Grade" or "Tec":
-                Option(portal, PortalPageOptions.AcademicSystem);
+                AppRun.TapOption(portal, PortalPageOptions.AcademicSystem);
                 var popup = Assert.IsType<AcademicSystemPopUp>(Popup.Current);
                 AppRun.Tap(popup, what == "Tec" ? "PortalPageOnlineEnrollmentTecTapGestureRecognizer_Tapped" : "PortalPageOnlineEnrollmentTapGestureRecognizer_Tapped");
                 break;
             case "Librarian":
-                Option(portal, PortalPageOptions.Librarian);
+                AppRun.TapOption(portal, PortalPageOptions.Librarian);
                 Assert.True(Screen.WaitFor(() => Screen.Current is LibrariesListViewPage));
                 var libraries = (LibrariesListViewPage)Screen.Current;
                 var list = AppRun.Find<ListView>(libraries, "MyListView");
@@ -48,7 +40,7 @@ public class PlatformTests
                 DependencyService.Get<IOneDrivePageInterface>().ExecuteCommand(DriveLink);
                 break;
             default:
-                Option(portal, Enum.Parse<PortalPageOptions>(what));
+                AppRun.TapOption(portal, Enum.Parse<PortalPageOptions>(what));
                 break;
         }
     }
@@ -101,7 +93,7 @@ public class PlatformTests
     public void WithoutTeamsTheLinkOpensInACustomTab()
     {
         var portal = AppRun.Start(Ana);
-        Option(portal, PortalPageOptions.Teams);
+        AppRun.TapOption(portal, PortalPageOptions.Teams);
         Assert.Contains(new Opening(TeamsLink, "customtab"), AndroidHost.Opened);
     }
 
@@ -114,8 +106,8 @@ public class PlatformTests
         AndroidHost.Install("com.microsoft.skydrive");
         var started = AndroidHost.Activities.Count;
 
-        Option(portal, PortalPageOptions.Teams);
-        Option(portal, PortalPageOptions.Email);
+        AppRun.TapOption(portal, PortalPageOptions.Teams);
+        AppRun.TapOption(portal, PortalPageOptions.Email);
         Open(portal, "OneDrive");
 
         Assert.Equal(new[]

@@ -23,7 +23,7 @@ public class ProfileTests
     static T Push<T>(object page, string handler) where T : Page
     {
         AppRun.Tap(page, handler);
-        return Assert.IsType<T>(Screen.WaitFor(() => Screen.Current is T) ? Screen.Current : null);
+        return AppRun.Shown<T>();
     }
 
     static void Back() => Screen.Current.Navigation.PopAsync().Wait();
