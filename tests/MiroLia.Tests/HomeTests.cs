@@ -112,7 +112,8 @@ public class HomeTests
         var popup = Assert.IsType<NewsPopUp>(Popup.Current);
         Assert.Contains("La matrícula del segundo cuatrimestre ya está abierta.", Screen.Texts(popup));
         Assert.True(Screen.WaitFor(() => { lock (AppRun.Server) return AppRun.Server.NewsViews.Contains(new NewsView(1, Ana, true)); }));
-        popup.Close();
+        AppRun.Tap(popup, "btnread_Clicked");
+        Assert.Null(Popup.Current);
         carousel.CurrentItem = slides[1];
         Assert.Null(Popup.Current);
     }

@@ -28,6 +28,8 @@ public class PlatformTests
                 AppRun.TapOption(portal, PortalPageOptions.AcademicSystem);
                 var popup = Assert.IsType<AcademicSystemPopUp>(Popup.Current);
                 AppRun.Tap(popup, what == "Tec" ? "PortalPageOnlineEnrollmentTecTapGestureRecognizer_Tapped" : "PortalPageOnlineEnrollmentTapGestureRecognizer_Tapped");
+                AppRun.Tap(popup, "ImageButton_Clicked"); // la imagen de cerrar
+                Assert.Null(Popup.Current);
                 break;
             case "Librarian":
                 AppRun.TapOption(portal, PortalPageOptions.Librarian);
