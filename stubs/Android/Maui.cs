@@ -39,6 +39,8 @@ namespace Microsoft.Maui
 
         public override void OnCreate()
         {
+            // Un arranque es un proceso nuevo: los temporizadores de la corrida anterior terminan.
+            DeviceDispatcher.StopTimers();
             DispatcherProvider.SetCurrent(DeviceDispatcher.Provider);
             DeviceEssentials.Install(GetType().Assembly);
             Microsoft.Maui.Controls.DependencyService.Register<Microsoft.Maui.Controls.Internals.IFontNamedSizeService, DeviceFontSizes>();
@@ -114,6 +116,15 @@ namespace Microsoft.Maui
 
         public IDispatcherTimer CreateTimer() => new Timer();
 
+        static readonly List<Timer> Timers = new();
+
+        public static void StopTimers()
+        {
+            lock (Timers)
+                foreach (var timer in Timers.ToArray())
+                    timer.Stop();
+        }
+
         sealed class Timer : IDispatcherTimer
         {
             System.Threading.Timer _timer;
@@ -127,6 +138,8 @@ namespace Microsoft.Maui
             public void Start()
             {
                 Stop();
+                lock (Timers)
+                    Timers.Add(this);
                 _timer = new System.Threading.Timer(_ =>
                 {
                     if (!IsRepeating)
@@ -138,6 +151,8 @@ namespace Microsoft.Maui
             public void Stop()
             {
                 Interlocked.Exchange(ref _timer, null)?.Dispose();
+                lock (Timers)
+                    Timers.Remove(this);
             }
         }
     }
