@@ -1,7 +1,8 @@
 // El arranque: hace la parte del host como Android y nada más. Crea MainApplication, llama a
-// OnCreate (que construye la app con MauiProgram.CreateMauiApp), lanza MainActivity e imprime la
-// página que la app muestra. Con un correo, inicia sesión con esa cuenta como un usuario: toca
-// "Iniciar sesión" en la página de inicio de sesión e imprime la página que sigue.
+// OnCreate (que construye la app con MauiProgram.CreateMauiApp), lanza MainActivity y, una vez
+// asentado el arranque, imprime la página que la app muestra. Con un correo, inicia sesión con esa
+// cuenta como un usuario: toca "Iniciar sesión" en la página de inicio de sesión, espera la página
+// que sigue (o una alerta nueva) e imprime la pantalla ya asentada.
 using Android.Runtime;
 using Microsoft.Identity.Client;
 using MiroLia.Example;
@@ -15,6 +16,7 @@ if (args.Length < 1)
 
 Host.UseServer(args[0]);
 Host.Start();
+Screen.Settle();
 Console.WriteLine(Screen.Print());
 
 if (args.Length > 1)
@@ -24,9 +26,11 @@ if (args.Length > 1)
         Console.WriteLine("La sesión ya estaba iniciada.");
         return 0;
     }
+    var before = AndroidHost.Alerts;
     PublicClientApplication.InteractiveUsername = args[1];
     login.LogInTapGestureRecognizer_Tapped(login, EventArgs.Empty);
-    Screen.WaitFor(() => Screen.Current is not MainPage || AndroidHost.Alerts.Count > 0);
+    Screen.WaitFor(() => Screen.Current is not MainPage || AndroidHost.Alerts.Except(before).Any());
+    Screen.Settle();
     Console.WriteLine(Screen.Print());
 }
 return 0;

@@ -35,6 +35,19 @@ public static class Screen
         return true;
     }
 
+    /// <summary>Espera a que la app se asiente: nada por correr en el hilo principal y ninguna
+    /// petición en curso, durante un momento (lo que llega de una respuesta ya se pidió).</summary>
+    public static bool Settle(int seconds = 10)
+    {
+        var quietSince = DateTime.UtcNow;
+        return WaitFor(() =>
+        {
+            if (!AndroidHost.IsIdle)
+                quietSince = DateTime.UtcNow;
+            return DateTime.UtcNow - quietSince > TimeSpan.FromMilliseconds(250);
+        }, seconds);
+    }
+
     /// <summary>Los textos visibles de un elemento, en orden.</summary>
     public static List<string> Texts(Element element)
     {

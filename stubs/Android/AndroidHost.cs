@@ -1,17 +1,23 @@
 // Stand-in for the Android device and OS that host the app (Mono.Android's Android.Runtime holds
 // JniHandleOwnership): AndroidHost starts activities, knows the installed apps, and records what
 // the app asks of the device so a run can print it and a test can read it. It also reads and
-// answers the alerts the app's pages request, as a user taps.
+// answers the alerts the app's pages request, as a user taps. It has the device's main thread:
+// the app starts there, and the work posted to it runs there, one item after another, in order.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.ExceptionServices;
+using System.Threading;
 using Android.App;
 using Android.Content;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Devices.Sensors;
+using Activity = Android.App.Activity;
 using Application = Android.App.Application;
 
 namespace Android.Runtime
@@ -76,13 +82,98 @@ namespace Android.Runtime
         /// then starts the activity marked MainLauncher in its assembly.</summary>
         public static Activity Launch(Type applicationType)
         {
-            var application = (Application)Activator.CreateInstance(applicationType, IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
-            application.OnCreate();
-            var launcher = applicationType.Assembly.GetTypes()
-                .Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
-            application.StartActivity(new Intent(application, launcher));
+            RunOnMainThread(() =>
+            {
+                var application = (Application)Activator.CreateInstance(applicationType, IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
+                application.OnCreate();
+                var launcher = applicationType.Assembly.GetTypes()
+                    .Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);
+                application.StartActivity(new Intent(application, launcher));
+            });
             return CurrentActivity;
         }
+
+        #region Main thread
+
+        static readonly BlockingCollection<Action> MainQueue = new();
+        static readonly Thread MainThread = StartMainThread();
+        static int _mainWork;
+        static int _requests;
+
+        // Counts the app's HTTP requests in flight, through HttpClient's activity source.
+        static AndroidHost() => ActivitySource.AddActivityListener(new ActivityListener
+        {
+            ShouldListenTo = source => source.Name == "System.Net.Http",
+            Sample = (ref ActivityCreationOptions<ActivityContext> _) => ActivitySamplingResult.PropagationData,
+            ActivityStarted = _ => Interlocked.Increment(ref _requests),
+            ActivityStopped = _ => Interlocked.Decrement(ref _requests),
+        });
+
+        static Thread StartMainThread()
+        {
+            var thread = new Thread(() =>
+            {
+                SynchronizationContext.SetSynchronizationContext(new MainThreadContext());
+                foreach (var work in MainQueue.GetConsumingEnumerable())
+                {
+                    work();
+                    Interlocked.Decrement(ref _mainWork);
+                }
+            }) { IsBackground = true, Name = "main" };
+            thread.Start();
+            return thread;
+        }
+
+        /// <summary>True on the device's main thread.</summary>
+        public static bool IsMainThread => Thread.CurrentThread == MainThread;
+
+        /// <summary>Nothing waits to run on the main thread and no HTTP request is in flight.</summary>
+        public static bool IsIdle => Volatile.Read(ref _mainWork) == 0 && Volatile.Read(ref _requests) == 0;
+
+        /// <summary>Queues work on the main thread, after what is already there.</summary>
+        public static void Post(Action work)
+        {
+            Interlocked.Increment(ref _mainWork);
+            MainQueue.Add(work);
+        }
+
+        /// <summary>Runs work on the main thread and returns once it has run.</summary>
+        public static void RunOnMainThread(Action work)
+        {
+            if (IsMainThread)
+            {
+                work();
+                return;
+            }
+            ExceptionDispatchInfo error = null;
+            using var done = new ManualResetEventSlim();
+            Post(() =>
+            {
+                try
+                {
+                    work();
+                }
+                catch (Exception e)
+                {
+                    error = ExceptionDispatchInfo.Capture(e);
+                }
+                done.Set();
+            });
+            done.Wait();
+            error?.Throw();
+        }
+
+        /// <summary>The main thread's SynchronizationContext: awaits begun there continue there.</summary>
+        sealed class MainThreadContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state) => AndroidHost.Post(() => d(state));
+
+            public override void Send(SendOrPostCallback d, object state) => RunOnMainThread(() => d(state));
+
+            public override SynchronizationContext CreateCopy() => this;
+        }
+
+        #endregion
 
         internal static void StartActivity(Context context, Intent intent)
         {

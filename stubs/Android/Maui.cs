@@ -93,24 +93,24 @@ namespace Microsoft.Maui
         };
     }
 
-    /// <summary>Runs dispatched work at once, on the calling thread; its timers are real timers.</summary>
+    /// <summary>Runs dispatched work on the device's main thread, in order; its timers tick there.</summary>
     sealed class DeviceDispatcher : IDispatcher, IDispatcherProvider
     {
         public static readonly DeviceDispatcher Provider = new();
 
-        public bool IsDispatchRequired => false;
+        public bool IsDispatchRequired => !AndroidHost.IsMainThread;
 
         public IDispatcher GetForCurrentThread() => this;
 
         public bool Dispatch(Action action)
         {
-            action();
+            AndroidHost.Post(action);
             return true;
         }
 
         public bool DispatchDelayed(TimeSpan delay, Action action)
         {
-            Task.Delay(delay).ContinueWith(_ => action());
+            Task.Delay(delay).ContinueWith(_ => AndroidHost.Post(action));
             return true;
         }
 
@@ -140,12 +140,14 @@ namespace Microsoft.Maui
                 Stop();
                 lock (Timers)
                     Timers.Add(this);
-                _timer = new System.Threading.Timer(_ =>
+                _timer = new System.Threading.Timer(_ => AndroidHost.Post(() =>
                 {
+                    if (!IsRunning)
+                        return;
                     if (!IsRepeating)
                         Stop();
                     Tick?.Invoke(this, EventArgs.Empty);
-                }, null, Interval, IsRepeating ? Interval : System.Threading.Timeout.InfiniteTimeSpan);
+                }), null, Interval, IsRepeating ? Interval : System.Threading.Timeout.InfiniteTimeSpan);
             }
 
             public void Stop()

@@ -74,6 +74,9 @@ public class HomeTests
         AppRun.LogIn(Ana);
         AndroidHost.Answer(AppRun.Alert(), true); // y otra vez en el portal
         Assert.Equal("browser https://play.google.com/store/apps/details?id=com.example.campusapp", Assert.Single(Opened(1)));
+
+        Assert.IsType<PortalPage>(AppRun.Restart()); // la cuenta guardada abre el portal, con la alerta
+        Assert.Equal("Nueva versión", AppRun.Alert().Title);
     }
 
     [Fact]
@@ -86,7 +89,7 @@ public class HomeTests
         var next = AppRun.Find<Button>(tour, "btnSkip");
         Assert.Equal(("Omitir", "Siguiente"), (AppRun.Find<Button>(tour, "btnEndTour").Text, next.Text));
         for (var i = 0; i < 5; i++)
-            next.SendClicked();
+            AndroidHost.RunOnMainThread(next.SendClicked); // el toque llega en el hilo principal
         Assert.Equal((5, "Listo"), (AppRun.Find<CarouselView>(tour, "carouselOnboarding").Position, next.Text));
         next.SendClicked();
         AppRun.Shown<PortalPage>();
