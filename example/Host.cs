@@ -2,7 +2,9 @@
 // hace el lanzador de Android.
 using Android.Runtime;
 using Microsoft.Graph;
+using Microsoft.Identity.Client;
 using MiroLia.Services;
+using MiroLia.Views;
 
 namespace MiroLia.Example;
 
@@ -23,4 +25,14 @@ public static class Host
 
     /// <summary>Arranca la app: MainApplication, su OnCreate y la actividad lanzadora.</summary>
     public static void Start() => AndroidHost.Launch(typeof(MainApplication));
+
+    /// <summary>Escribe la cuenta, toca "Iniciar sesión" y espera lo que trae el toque: la página
+    /// siguiente o una alerta pedida después del toque.</summary>
+    public static void LogIn(MainPage login, string email)
+    {
+        var before = AndroidHost.Alerts;
+        PublicClientApplication.InteractiveUsername = email;
+        login.LogInTapGestureRecognizer_Tapped(login, EventArgs.Empty);
+        Screen.WaitFor(() => Screen.Current is not MainPage || AndroidHost.Alerts.Except(before).Any());
+    }
 }

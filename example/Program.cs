@@ -3,8 +3,6 @@
 // asentado el arranque, imprime la página que la app muestra. Con un correo, inicia sesión con esa
 // cuenta como un usuario: toca "Iniciar sesión" en la página de inicio de sesión, espera la página
 // que sigue (o una alerta nueva) e imprime la pantalla ya asentada.
-using Android.Runtime;
-using Microsoft.Identity.Client;
 using MiroLia.Example;
 using MiroLia.Views;
 
@@ -26,10 +24,7 @@ if (args.Length > 1)
         Console.WriteLine("La sesión ya estaba iniciada.");
         return 0;
     }
-    var before = AndroidHost.Alerts;
-    PublicClientApplication.InteractiveUsername = args[1];
-    login.LogInTapGestureRecognizer_Tapped(login, EventArgs.Empty);
-    Screen.WaitFor(() => Screen.Current is not MainPage || AndroidHost.Alerts.Except(before).Any());
+    Host.LogIn(login, args[1]);
     Screen.Settle();
     Console.WriteLine(Screen.Print());
 }

@@ -54,10 +54,7 @@ public static class AppRun
     /// <summary>Toca "Iniciar sesión" con la cuenta que el usuario escribe y espera la página siguiente.</summary>
     public static Page LogIn(string email)
     {
-        var login = Assert.IsType<MainPage>(Screen.Current);
-        PublicClientApplication.InteractiveUsername = email;
-        login.LogInTapGestureRecognizer_Tapped(login, EventArgs.Empty);
-        Screen.WaitFor(() => Screen.Current is not MainPage || AndroidHost.Alerts.Count > 0);
+        Host.LogIn(Assert.IsType<MainPage>(Screen.Current), email);
         return Screen.Current;
     }
 
