@@ -57,12 +57,20 @@ namespace MiroLia
 
             PCA = builder.Build();
 
-            SignInOnLoad().GetAwaiter();
+            try
+            {
+                // The silent sign-in runs off the main thread and is waited for, so AccessToken is
+                // known before the first page is chosen.
+                Task.Run(SignInOnLoad).GetAwaiter().GetResult();
+            }
+            catch (Exception ex)
+            {
+                Crashes.TrackError(ex);
+            }
 
             Application.Current.UserAppTheme = AppTheme.Light;
 
-            // AccessToken is set inside SignInOnLoad, so this branch sees a token only if that
-            // method has already assigned one by this point; otherwise the login page is shown.
+            // With a token from the silent sign-in the portal is shown; otherwise the login page.
             if (!string.IsNullOrEmpty(AccessToken))
             {
                 SaveLastLogin();
@@ -180,6 +188,7 @@ namespace MiroLia
                 .Create(oAuthSettings.ApplicationID)
                 .WithRedirectUri($"msal{ oAuthSettings.ApplicationID }://auth")
                 .WithTenantId(oAuthSettings.TennantID)
+                .WithIosKeychainSecurityGroup(iOSKeychainSecurityGroup)
                 .Build();
 
             AccessToken = string.Empty;
@@ -288,7 +297,7 @@ namespace MiroLia
             UserEmail = string.IsNullOrEmpty(user.Mail) ?
                 user.UserPrincipalName : user.Mail;
 
-            var photoStream = await GetUserPhoto();
+            using var photoStream = await GetUserPhoto();
             var photoBase64 = StreamToBase64(photoStream);
             // The photo is kept as a base64 string rather than a stream. The factory then builds a
             // fresh MemoryStream on every call, because an image source may read its stream more
@@ -465,6 +474,7 @@ namespace MiroLia
                 .Create(oAuthSettings.ApplicationID)
                 .WithRedirectUri($"msal{ oAuthSettings.ApplicationID }://auth")
                 .WithTenantId(oAuthSettings.TennantID)
+                .WithIosKeychainSecurityGroup(iOSKeychainSecurityGroup)
                 .Build();
 
             var scopes = oAuthSettings.AppScopes;
@@ -492,6 +502,7 @@ namespace MiroLia
                 .Create(oAuthSettings.ApplicationID)
                 .WithRedirectUri($"msal{ oAuthSettings.ApplicationID }://auth")
                 .WithTenantId(oAuthSettings.TennantID)
+                .WithIosKeychainSecurityGroup(iOSKeychainSecurityGroup)
                 .Build();
 
             var scopes = oAuthSettings.AppScopes;
@@ -524,9 +535,8 @@ namespace MiroLia
                         new AuthenticationHeaderValue("Bearer", result.AccessToken);
                 }));
 
-                // The profile load is started but not awaited, so IsSignedIn and the background
-                // command below may run before UserEmail is filled.
-                GetUserInfo().GetAwaiter();
+                // The profile is loaded first, so the background command below gets UserEmail.
+                await GetUserInfo();
 
                 IsSignedIn = true;
 

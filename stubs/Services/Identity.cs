@@ -57,11 +57,11 @@ namespace Microsoft.Identity.Client
         /// <summary>The account the user types in the sign-in page; none means the page is closed.</summary>
         public static string InteractiveUsername { get; set; }
 
-        // El caché se lee y escribe de forma síncrona, como hace MSAL con su caché en el dispositivo.
+        // El caché se lee sin bloquear, como el de MSAL: sus llamadas terminan después, en otro hilo.
         private static string CachePath => Path.Combine(FileSystem.AppDataDirectory, "msal.cache.json");
 
-        internal static List<CachedAccount> ReadCache() => File.Exists(CachePath)
-            ? JsonConvert.DeserializeObject<List<CachedAccount>>(File.ReadAllText(CachePath)) ?? new()
+        internal static async Task<List<CachedAccount>> ReadCacheAsync() => File.Exists(CachePath)
+            ? JsonConvert.DeserializeObject<List<CachedAccount>>(await File.ReadAllTextAsync(CachePath).ConfigureAwait(false)) ?? new()
             : new();
 
         internal static void WriteCache(List<CachedAccount> accounts)
@@ -70,18 +70,17 @@ namespace Microsoft.Identity.Client
             File.WriteAllText(CachePath, JsonConvert.SerializeObject(accounts));
         }
 
-        public Task<IEnumerable<IAccount>> GetAccountsAsync() => Task.FromResult<IEnumerable<IAccount>>(ReadCache());
+        public async Task<IEnumerable<IAccount>> GetAccountsAsync() => await ReadCacheAsync().ConfigureAwait(false);
 
         public AcquireTokenSilentParameterBuilder AcquireTokenSilent(IEnumerable<string> scopes, IAccount account) => new(account);
 
         public AcquireTokenInteractiveParameterBuilder AcquireTokenInteractive(IEnumerable<string> scopes) => new();
 
-        public Task RemoveAsync(IAccount account)
+        public async Task RemoveAsync(IAccount account)
         {
-            var accounts = ReadCache();
+            var accounts = await ReadCacheAsync().ConfigureAwait(false);
             accounts.RemoveAll(a => a.Username == account?.Username);
             WriteCache(accounts);
-            return Task.CompletedTask;
         }
 
         /// <summary>An unsigned JWT-shaped token: base64url(header).base64url(payload). with upn and jti.</summary>
@@ -105,13 +104,13 @@ namespace Microsoft.Identity.Client
 
         internal AcquireTokenSilentParameterBuilder(IAccount account) => _account = account;
 
-        public Task<AuthenticationResult> ExecuteAsync()
+        public async Task<AuthenticationResult> ExecuteAsync()
         {
             if (_account == null)
                 throw new MsalUiRequiredException("user_null", "No account or login hint was passed to the AcquireTokenSilent call.");
-            var cached = PublicClientApplication.ReadCache().FirstOrDefault(a => a.Username == _account.Username)
+            var cached = (await PublicClientApplication.ReadCacheAsync().ConfigureAwait(false)).FirstOrDefault(a => a.Username == _account.Username)
                 ?? throw new MsalUiRequiredException("no_tokens_found", "No Refresh Token found in the cache.");
-            return Task.FromResult(new AuthenticationResult(cached.AccessToken));
+            return new AuthenticationResult(cached.AccessToken);
         }
     }
 
@@ -122,17 +121,17 @@ namespace Microsoft.Identity.Client
         public AcquireTokenInteractiveParameterBuilder WithUseEmbeddedWebView(bool useEmbeddedWebView) => this;
         public AcquireTokenInteractiveParameterBuilder WithParentActivityOrWindow(object parent) => this;
 
-        public Task<AuthenticationResult> ExecuteAsync()
+        public async Task<AuthenticationResult> ExecuteAsync()
         {
             var username = PublicClientApplication.InteractiveUsername;
             if (string.IsNullOrEmpty(username))
                 throw new MsalClientException("authentication_canceled", "User canceled authentication.");
-            var accounts = PublicClientApplication.ReadCache();
+            var accounts = await PublicClientApplication.ReadCacheAsync().ConfigureAwait(false);
             accounts.RemoveAll(a => a.Username == username);
             var account = new CachedAccount { Username = username, AccessToken = PublicClientApplication.IssueToken(username) };
             accounts.Add(account);
             PublicClientApplication.WriteCache(accounts);
-            return Task.FromResult(new AuthenticationResult(account.AccessToken));
+            return new AuthenticationResult(account.AccessToken);
         }
     }
 }

@@ -124,5 +124,8 @@ public class NotificationTests
 
         AppRun.LogIn(Ana);
         Assert.True(Screen.WaitFor(() => AndroidHost.HubRegistrations.Any(r => r.Handle == "token-1" && r.Tags.SequenceEqual(new[] { Ana }))));
+
+        AppRun.Restart(); // con la cuenta guardada, el arranque vuelve a etiquetarlo con el correo
+        Assert.True(Screen.WaitFor(() => AndroidHost.HubRegistrations.Any(r => r.Handle == "token-1" && r.Tags.SequenceEqual(new[] { Ana }))));
     }
 }
