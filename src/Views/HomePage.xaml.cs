@@ -342,17 +342,18 @@ public partial class HomePage : ContentView
         bool newVersionAvailable = new Func<string, string, bool>((c, remote) =>
         {
             var cCurrent = c.Split('.');
-            var cRemote = remote.Split('.');
+            var cRemote = (remote ?? "").Split('.');
 
             // Compares the versions part by part as integers, so "1.10" is newer than "1.9" (10 >
-            // 9). The first differing part decides, and equal versions give false. The loop runs
-            // over the parts of the current version and indexes the store version with the same
-            // positions.
-            for (int i = 0; i < cCurrent.Length; i++)
+            // 9). The first differing part decides, and equal versions give false. A part missing
+            // from the shorter version counts as 0, so "1.0.1" is newer than "1.0".
+            for (int i = 0; i < Math.Max(cCurrent.Length, cRemote.Length); i++)
             {
-                // Convert.ToInt32 throws on a part that is not a plain number, such as "2b".
-                var currentV = Convert.ToInt32(cCurrent[i]);
-                var remoteV = Convert.ToInt32(cRemote[i]);
+                // A part that is not a plain number, such as "2b" or an empty store version, offers
+                // no update.
+                if (!int.TryParse(i < cCurrent.Length ? cCurrent[i] : "0", out var currentV)
+                    || !int.TryParse(i < cRemote.Length ? cRemote[i] : "0", out var remoteV))
+                    return false;
 
                 if (currentV < remoteV)
                     return true;

@@ -241,17 +241,17 @@ public partial class MainPage : ContentPage
         Func<string, string, bool> IsNewVersionAvailable = (currentVersion, remoteVersion) =>
         {
             var segmentedCurrentVersion = currentVersion.Split('.');
-            var segmentedRemoteVersion = remoteVersion.Split('.');;
+            var segmentedRemoteVersion = (remoteVersion ?? "").Split('.');;
             
             
-            // The loop counts the segments of the installed version. If the store version has
-            // fewer segments, indexing past its end throws, and any extra store segment is never
-            // compared: 1.2 against 1.2.1 reports no update. A segment that is not numeric makes
-            // Convert.ToInt32 throw.
-            for (int i = 0; i < segmentedCurrentVersion.Length; i++)
+            // The loop runs over the segments of the longer version, and a segment missing from
+            // the shorter one counts as 0: 1.2 against 1.2.1 reports an update. A segment that is
+            // not numeric, such as an empty store version, reports none.
+            for (int i = 0; i < Math.Max(segmentedCurrentVersion.Length, segmentedRemoteVersion.Length); i++)
             {
-                var currentVersionNumber = Convert.ToInt32(segmentedCurrentVersion[i]);
-                var remoteVersionNumber = Convert.ToInt32(segmentedRemoteVersion[i]);;
+                if (!int.TryParse(i < segmentedCurrentVersion.Length ? segmentedCurrentVersion[i] : "0", out var currentVersionNumber)
+                    || !int.TryParse(i < segmentedRemoteVersion.Length ? segmentedRemoteVersion[i] : "0", out var remoteVersionNumber))
+                    return false;
                 
                 
                 //If the current version number is less than the segment from the store

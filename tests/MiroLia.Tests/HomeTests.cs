@@ -66,7 +66,7 @@ public class HomeTests
         AppRun.Restart();
         Assert.False(Screen.WaitFor(() => AndroidHost.Alerts.Count > 0, 1), Screen.Print());
 
-        AppRun.Server.StoreVersion = "1.1.0";
+        AppRun.Server.StoreVersion = "1.0.1"; // un segmento más que la versión instalada (1.0)
         AppRun.Restart();
         var alert = AppRun.Alert(); // en la página de inicio de sesión
         Assert.Equal(("Nueva versión", "Actualizar"), (alert.Title, alert.Accept));
