@@ -107,7 +107,7 @@ public partial class HomePage : ContentView
         {
             RowDefinitions =
                 {
-                    new RowDefinition { Height = new GridLength(0, GridUnitType.Star) }
+                    new RowDefinition { Height = new GridLength(1, GridUnitType.Star) }
                 }
         };
         gdMain.Children.Add(stkMenu);
@@ -235,6 +235,8 @@ public partial class HomePage : ContentView
         }
         catch (Exception ex)
         {
+            // Slides added before the failure are dropped, so the empty layout is used.
+            Slides.Clear();
         }
     }
 

@@ -33,8 +33,8 @@ public partial class NewsPopUp : Popup
     }
     private void validateVariables(Slide slide)
     {
-        // Only an exact empty string hides the link button.
-        if (slide.Url == "")
+        // A link that is empty, null or not an absolute address hides the link button.
+        if (!Uri.TryCreate(slide.Url, UriKind.Absolute, out _))
         {
             btnLink.IsVisible = false;
         }
@@ -58,7 +58,7 @@ public partial class NewsPopUp : Popup
 
     private void btnLink_Clicked(object sender, EventArgs e)
     {
-        // new Uri throws for a link that is not a valid absolute URI.
+        // The button is shown only for an absolute link, so new Uri does not throw here.
         Browser.OpenAsync(new Uri(_link), new BrowserLaunchOptions
         {
             LaunchMode = BrowserLaunchMode.SystemPreferred,
@@ -77,7 +77,7 @@ public partial class NewsPopUp : Popup
         Close();
     }
 
-    private void InsertNewsView()
+    private async void InsertNewsView()
     {
         try
         {
@@ -90,7 +90,7 @@ public partial class NewsPopUp : Popup
                 UserEmailId = email,
                 Status = true
             };
-            _newModelsClient.InsertNewsViewAsync(news);
+            await _newModelsClient.InsertNewsViewAsync(news);
         }
         catch (Exception ex)
         {

@@ -106,7 +106,10 @@ public class HomeTests
     [Fact]
     public void NewsCarouselFillsAndItsPopUpOpensOnceAndRecordsTheView()
     {
-        var carousel = AppRun.Find<CarouselView>(Home(AppRun.Start(Ana)), "ImagesCarousel");
+        AppRun.Start();
+        lock (AppRun.Server) AppRun.Server.News[1]["url"] = null; // una noticia sin enlace
+        var home = Home(AppRun.LogIn(Ana));
+        var carousel = AppRun.Find<CarouselView>(home, "ImagesCarousel");
         var slides = Assert.IsAssignableFrom<IEnumerable<Slide>>(carousel.ItemsSource).ToList();
         Assert.Equal(new[] { "Matrícula abierta", "Semana cultural" }, slides.Select(s => s.NewName));
         Assert.Equal(GeneralSetting.urlFtp + "BannerImage/1/matricula.png", slides[0].BannerImage);
@@ -119,6 +122,8 @@ public class HomeTests
         Assert.Null(Popup.Current);
         carousel.CurrentItem = slides[1];
         Assert.Null(Popup.Current);
+        AppRun.Tap(home, "btnImageSlide_Clicked"); // su pop-up, abierto desde el banner, no lleva el botón del enlace
+        Assert.False(AppRun.Find<Button>(Assert.IsType<NewsPopUp>(Popup.Current), "btnLink").IsVisible);
     }
 
     [Fact]
@@ -156,6 +161,17 @@ public class HomeTests
         {
             (CultureInfo.CurrentCulture, CultureInfo.CurrentUICulture) = (culture, uiCulture);
         }
+    }
+
+    [Fact]
+    public void WithoutNewsTheMenuTakesTheWholePage()
+    {
+        AppRun.Start();
+        lock (AppRun.Server) AppRun.Server.News.Clear();
+        var home = Home(AppRun.LogIn(Ana));
+        var layout = Assert.IsAssignableFrom<Microsoft.Maui.ICrossPlatformLayout>(home.Content);
+        AndroidHost.RunOnMainThread(() => layout.CrossPlatformArrange(new Rect(0, 0, 400, 800))); // lo que hace la plataforma al dibujarla
+        Assert.Equal(800, AppRun.Find<StackLayout>(home, "stkMenu").Height);
     }
 
     // Cada opción llega a su destino en PlatformTests; aquí, la búsqueda del menú.
