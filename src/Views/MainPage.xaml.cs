@@ -84,8 +84,15 @@ public partial class MainPage : ContentPage
                    if (((App)Application.Current).IsSignedIn)
                    {
                        // The last login is saved only after SignIn reports success. If this call
-                       // fails, the catch below shows the same message as a failed sign-in.
-                       await _userEmailModelsClient.SaveLastLoginAsync(((App)Application.Current).UserEmail);
+                       // fails, the error is recorded and the user still reaches the portal.
+                       try
+                       {
+                           await _userEmailModelsClient.SaveLastLoginAsync(((App)Application.Current).UserEmail);
+                       }
+                       catch (Exception ex)
+                       {
+                           Crashes.TrackError(ex);
+                       }
                        Analytics.TrackEvent("Log In Succesfully");
                        //root page logic
                        Navigation.InsertPageBefore(new PortalPage(), this);

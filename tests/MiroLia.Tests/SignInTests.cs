@@ -1,6 +1,7 @@
 using Android.Runtime;
 using Microsoft.Identity.Client;
 using MiroLia.Example;
+using MiroLia.Services;
 using MiroLia.Views;
 
 namespace MiroLia.Tests;
@@ -55,7 +56,7 @@ public class SignInTests
     }
 
     [Fact]
-    public void TermsClearedOrCancelledSignInStaysOnLoginWithAlert()
+    public void TermsClearedOrCancelledSignInStaysOnLoginWithAlertButALastLoginFailureDoesNot()
     {
         var login = Assert.IsType<MainPage>(AppRun.Start());
         AppRun.Find<CheckBox>(login, "chkTerms").IsChecked = false;
@@ -71,6 +72,11 @@ public class SignInTests
         Assert.Equal("No se pudo iniciar sesión.", Answer(true).Message);
         Assert.IsType<MainPage>(Screen.Current);
         Assert.Empty(AppRun.Server.LastLogins);
+
+        APIUrl.urlApiAccess += "fuera/"; // el backend no guarda el último inicio; la sesión se inicia igual
+        AppRun.Restart();
+        Assert.IsType<PortalPage>(AppRun.LogIn(Ana));
+        Assert.Empty(AndroidHost.Alerts);
     }
 
     [Fact]
