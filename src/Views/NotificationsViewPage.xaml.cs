@@ -39,7 +39,7 @@ namespace MiroLia.Views
             Items = new ObservableCollection<NotificationsClass>();
             try
             {
-                HttpClient httpClient = new HttpClient();
+                using HttpClient httpClient = new HttpClient();
                 userEmailModelsClient = new ApiAccess.UserEmailModelsClient(httpClient);
                 var response = await userEmailModelsClient.GetUserNotificationsAsync((App.Current as App).UserEmail);
 
@@ -106,7 +106,7 @@ namespace MiroLia.Views
             {
                 indicator.IsVisible = true;
                 indicator.IsRunning = true;
-                HttpClient httpClient = new HttpClient();
+                using HttpClient httpClient = new HttpClient();
                 userEmailModelsClient = new ApiAccess.UserEmailModelsClient(httpClient);
                 string userEmail = (App.Current as App).UserEmail;
                 await userEmailModelsClient.PostMarkAllReadAsync(userEmail);
@@ -120,6 +120,9 @@ namespace MiroLia.Views
             catch(Exception x)
             {
                 string e11 = x.Message;
+                indicator.IsVisible = false;
+                indicator.IsRunning = false;
+                await DisplayAlert(MiroLia.Resources.Strings.AppResources.ErrorAlert, MiroLia.Resources.Strings.AppResources.ErrorHandlingUserAction, MiroLia.Resources.Strings.AppResources.OkAlertMessage);
             }
         }
     }

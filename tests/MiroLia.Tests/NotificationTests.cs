@@ -77,6 +77,11 @@ public class NotificationTests
         var alert = AppRun.Alert();
         Assert.Equal("Error", alert.Title);
         Assert.Empty(page.Items);
+
+        AndroidHost.Answer(alert, true);
+        AppRun.Tap(page, "MarkAllRead_Clicked"); // marcar todas también falla: se avisa y el indicador se detiene
+        Assert.Equal("Hubo un error, favor consulte a soporte técnico.", AppRun.Alert().Message);
+        Assert.False(AppRun.Find<ActivityIndicator>(page, "indicator").IsRunning);
     }
 
     [Fact]
