@@ -107,12 +107,20 @@ public partial class NotificationContentPage : ContentPage
     private async void btnGoLink_Clicked(System.Object sender, System.EventArgs e)
     {
         string link = _url.StartsWith("www.", StringComparison.OrdinalIgnoreCase) ? "http://" + _url : _url;
-        await Browser.OpenAsync(new Uri(link), new BrowserLaunchOptions
+        try
         {
-            LaunchMode = BrowserLaunchMode.SystemPreferred,
-            TitleMode = BrowserTitleMode.Hide,
-            PreferredToolbarColor = Colors.DarkBlue,
-            PreferredControlColor = Colors.WhiteSmoke
-        });
+            await Browser.OpenAsync(new Uri(link), new BrowserLaunchOptions
+            {
+                LaunchMode = BrowserLaunchMode.SystemPreferred,
+                TitleMode = BrowserTitleMode.Hide,
+                PreferredToolbarColor = Colors.DarkBlue,
+                PreferredControlColor = Colors.WhiteSmoke
+            });
+        }
+        catch (Exception)
+        {
+            // The browser opens only web links; an ftp or file link gets this alert.
+            await DisplayAlert(MiroLia.Resources.Strings.AppResources.ErrorAlert, MiroLia.Resources.Strings.AppResources.ErrorOpenPageDetail, MiroLia.Resources.Strings.AppResources.OkAlertMessage);
+        }
     }
 }

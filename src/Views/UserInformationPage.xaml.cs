@@ -133,13 +133,14 @@ namespace MiroLia.Views
             {
                 indicator.IsRunning = true;
                 // Keeps the indicator on screen for one second before navigating. It is cleared
-                // only after a successful push, so after a failure it keeps running.
+                // after the push, or in the catch when the push fails.
                 await Task.Delay(1000);
                 await Navigation.PushAsync(new CourseStudentViewPage());
                 indicator.IsRunning = false;
             }
             catch (Exception)
             {
+                indicator.IsRunning = false;
                 await Application.Current.MainPage.DisplayAlert(AppResources.MyCoursesLbl, AppResources.StudentCourseError, AppResources.OkAlertMessage);
             }
         }
@@ -154,7 +155,7 @@ namespace MiroLia.Views
             }
             catch (Exception)
             {
-
+                indicator.IsRunning = false;
                 await Application.Current.MainPage.DisplayAlert(AppResources.FinancingLbl, AppResources.FinancingError, AppResources.OkAlertMessage);
             }
         }
@@ -170,8 +171,8 @@ namespace MiroLia.Views
             }
             catch (Exception)
             {
-
-                await Application.Current.MainPage.DisplayAlert(AppResources.FinancingLbl, AppResources.FinancingError, AppResources.OkAlertMessage);
+                indicator.IsRunning = false;
+                await Application.Current.MainPage.DisplayAlert(AppResources.TabCalendar, AppResources.ErrorOpenPageDetail, AppResources.OkAlertMessage);
             }
         }
         private async void OptionsTapGestureRecognizer_Tapped(object sender, EventArgs e)
@@ -185,7 +186,8 @@ namespace MiroLia.Views
             }
             catch (Exception)
             {
-                //Do nothing
+                indicator.IsRunning = false;
+                await Application.Current.MainPage.DisplayAlert(AppResources.OptionPageTittle, AppResources.ErrorOpenPageDetail, AppResources.OkAlertMessage);
             }
         }
 
@@ -226,8 +228,8 @@ namespace MiroLia.Views
                     // Set only after a photo is chosen; the finally block clears it on success, on
                     // failure and on cancel.
                     IsBusy = true;
-                    var photoStream = File.OpenRead(result.FullPath);
-                    var mStream = new MemoryStream();
+                    using var photoStream = File.OpenRead(result.FullPath);
+                    using var mStream = new MemoryStream();
                     photoStream.CopyTo(mStream);
                     // The bytes are copied out so the upload gets a new stream that starts at
                     // position zero.
@@ -235,10 +237,11 @@ namespace MiroLia.Views
                     await App.GraphClient.Me.Photo.Content.Request().PutAsync(new MemoryStream(byteArray));
                     // Reads the photo back from the directory so the image shows what was actually
                     // stored, not the local file.
-                    var photo = await GetUserPhoto();
+                    // Kept as base64 so each load of the image gets a fresh stream.
+                    var photo = App.StreamToBase64(await GetUserPhoto());
                     this.imgProfile.Source = ImageSource.FromStream(() =>
                     {
-                        return photo;
+                        return new MemoryStream(Convert.FromBase64String(photo));
                     });
                     await Application.Current.MainPage.DisplayAlert(AppResources.ProfilePhoto, AppResources.ProfilePhotoOK, AppResources.OkAlertMessage);
                 }
