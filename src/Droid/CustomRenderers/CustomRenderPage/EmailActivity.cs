@@ -13,7 +13,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
     /// <summary>
     /// Correo académico en la web, cuando Outlook no está instalado
     /// </summary>
-    [Activity(Theme = "@style/MainTheme", Exported = true, ConfigurationChanges =
+    [Activity(Theme = "@style/MainTheme", Exported = false, ConfigurationChanges =
       global::Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize, ScreenOrientation = global::Android.Content.PM.ScreenOrientation.Portrait)]
     public class EmailActivity : Activity
     {

@@ -21,7 +21,7 @@ using View = Android.Views.View;
 
 namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
 {
-    [Activity(Theme = "@style/MainTheme", Exported = true, ConfigurationChanges =
+    [Activity(Theme = "@style/MainTheme", Exported = false, ConfigurationChanges =
   global::Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize, ScreenOrientation = global::Android.Content.PM.ScreenOrientation.Portrait)]
     public class EmploymentExchangeActivity : Activity
     {

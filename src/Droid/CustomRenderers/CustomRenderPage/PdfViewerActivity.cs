@@ -21,7 +21,7 @@ using View = Android.Views.View;
 
 namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
 {
-    [Activity(Theme = "@style/MainTheme", Exported = true, ConfigurationChanges = (ConfigChanges.Orientation | ConfigChanges.ScreenSize), ScreenOrientation = ScreenOrientation.Portrait)]
+    [Activity(Theme = "@style/MainTheme", Exported = false, ConfigurationChanges = (ConfigChanges.Orientation | ConfigChanges.ScreenSize), ScreenOrientation = ScreenOrientation.Portrait)]
     public class PdfViewerActivity : Activity
     {
         WebView webView;

@@ -22,7 +22,7 @@ using ImageButton = Android.Widget.ImageButton;
 
 namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
 {
-    [Activity(Theme = "@style/MainTheme", ConfigurationChanges = (ConfigChanges.ScreenSize | ConfigChanges.Orientation), ScreenOrientation = (ScreenOrientation.Portrait), Exported = true)]
+    [Activity(Theme = "@style/MainTheme", ConfigurationChanges = (ConfigChanges.ScreenSize | ConfigChanges.Orientation), ScreenOrientation = (ScreenOrientation.Portrait), Exported = false)]
     public class SistemaAcademicoActivity : Activity
     {
         private WebView webView;

@@ -20,7 +20,7 @@ using ImageButton = Android.Widget.ImageButton;
 
 namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
 {
-    [global::Android.App.ActivityAttribute(Theme = "@style/MainTheme", Exported = true, ConfigurationChanges = global::Android.Content.PM.ConfigChanges.Orientation | global::Android.Content.PM.ConfigChanges.ScreenSize, ScreenOrientation = global::Android.Content.PM.ScreenOrientation.Portrait)]
+    [global::Android.App.ActivityAttribute(Theme = "@style/MainTheme", Exported = false, ConfigurationChanges = global::Android.Content.PM.ConfigChanges.Orientation | global::Android.Content.PM.ConfigChanges.ScreenSize, ScreenOrientation = global::Android.Content.PM.ScreenOrientation.Portrait)]
     public class TeacherEvaluationActivity : Activity
     {
         WebView webView;

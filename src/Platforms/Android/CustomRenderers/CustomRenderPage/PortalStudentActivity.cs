@@ -28,7 +28,7 @@ using ImageButton = Android.Widget.ImageButton;
 
 namespace MiroLia.Platforms.Android.CustomRenderers.CustomRenderPage
 {
-    [Activity(Theme = "@style/Maui.SplashTheme", Exported = true, ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize, ScreenOrientation = ScreenOrientation.Portrait)]
+    [Activity(Theme = "@style/Maui.SplashTheme", Exported = false, ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize, ScreenOrientation = ScreenOrientation.Portrait)]
     public class PortalStudentActivity : Activity
     {
 
