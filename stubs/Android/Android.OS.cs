@@ -21,6 +21,7 @@ namespace Android.OS
     {
         Lollipop = 21,
         O = 26,
+        Q = 29,
         UpsideDownCake = 34,
     }
 
@@ -75,6 +76,16 @@ namespace Android.Net
 
         public string Scheme => _uri?.Scheme;
         public string Host => _uri?.Host;
+
+        /// <summary>The path's last non-empty segment, decoded; null when the path has none.</summary>
+        public string LastPathSegment
+        {
+            get
+            {
+                var segments = _uri?.AbsolutePath.Split('/', System.StringSplitOptions.RemoveEmptyEntries);
+                return segments is { Length: > 0 } ? System.Uri.UnescapeDataString(segments[^1]) : null;
+            }
+        }
 
         public override string ToString() => _text;
     }

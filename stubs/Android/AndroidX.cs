@@ -30,9 +30,12 @@ namespace AndroidX.Core.Content
 {
     public static class ContextCompat
     {
-        /// <summary>The app's permissions are granted on this device.</summary>
+        /// <summary>The app's permissions are granted on this device, except WRITE_EXTERNAL_STORAGE: from
+        /// Android 10 (API 29) the app's manifest does not ask for it (maxSdkVersion 28), so it is not held.</summary>
         public static Android.Content.PM.Permission CheckSelfPermission(Context context, string permission) =>
-            Android.Content.PM.Permission.Granted;
+            permission == Android.Manifest.Permission.WriteExternalStorage && Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Q
+                ? Android.Content.PM.Permission.Denied
+                : Android.Content.PM.Permission.Granted;
     }
 }
 

@@ -114,9 +114,9 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             }
         }
 
-        void MWebview_Download(object sender, DownloadEventArgs e)
+        async void MWebview_Download(object sender, DownloadEventArgs e)
         {
-            string pDownloadFileName = System.IO.Path.GetFileName(e.Url);
+            string pDownloadFileName = Android.Net.Uri.Parse(e.Url).LastPathSegment;
             try
             {
                 DownloadManager.Request request = new DownloadManager.Request(Android.Net.Uri.Parse(e.Url));
@@ -139,7 +139,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 request.SetAllowedOverRoaming(true);
 
 
-                if (AndroidX.Core.Content.ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == Android.Content.PM.Permission.Granted)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Q || AndroidX.Core.Content.ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == Android.Content.PM.Permission.Granted)
                 {
                     DownloadManager manager = (DownloadManager)GetSystemService(Context.DownloadService);
                     manager.Enqueue(request);//enqueue file for Download
@@ -147,8 +147,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 }
                 else
                 {
-                    Permissions.RequestAsync<Permissions.StorageWrite>();
-                    if (AndroidX.Core.Content.ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == Android.Content.PM.Permission.Granted)
+                    if (await Permissions.RequestAsync<Permissions.StorageWrite>() == PermissionStatus.Granted)
                     {
                         DownloadManager manager = (DownloadManager)GetSystemService(Context.DownloadService);
                         manager.Enqueue(request);//enqueue file for Download

@@ -168,9 +168,9 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             }
         }
 
-        private void MWebview_Download(object sender, global::Android.Webkit.DownloadEventArgs e)
+        private async void MWebview_Download(object sender, global::Android.Webkit.DownloadEventArgs e)
         {
-            var fileName = Path.GetFileName(e.Url);
+            var fileName = global::Android.Net.Uri.Parse(e.Url).LastPathSegment;
 
             try
             {
@@ -187,15 +187,14 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 req.SetRequiresCharging(false);
                 req.SetAllowedOverMetered(true);
                 req.SetAllowedOverRoaming(true);
-                if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == Permission.Granted)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Q || ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == Permission.Granted)
                 {
                     ((DownloadManager)this.GetSystemService(Context.DownloadService)).Enqueue(req);
                     Toast.MakeText(ApplicationContext, "File Downloaded", ToastLength.Long).Show();
                 }
                 else
                 {
-                    Permissions.RequestAsync<Permissions.StorageWrite>();
-                    if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == Permission.Granted)
+                    if (await Permissions.RequestAsync<Permissions.StorageWrite>() == PermissionStatus.Granted)
                     {
                         ((DownloadManager)this.GetSystemService(Context.DownloadService)).Enqueue(req);
                         Toast.MakeText(ApplicationContext, "File Downloaded", ToastLength.Long).Show();

@@ -139,9 +139,9 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             Finish();
         }
 
-        private void MWebview_Download(object sender, DownloadEventArgs e)
+        private async void MWebview_Download(object sender, DownloadEventArgs e)
         {
-            var filename = System.IO.Path.GetFileName(e.Url);
+            var filename = Android.Net.Uri.Parse(e.Url).LastPathSegment;
             try
             {
 
@@ -165,7 +165,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 {
                     request.AddRequestHeader("cookie", mCookies);
                 }
-                if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == Android.Content.PM.Permission.Granted)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Q || ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == Android.Content.PM.Permission.Granted)
                 {
                     var manager = (Android.App.DownloadManager)GetSystemService(DownloadService);
                     manager.Enqueue(request);
@@ -173,9 +173,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 }
                 else
                 {
-                    Permissions.RequestAsync<Permissions.StorageWrite>();
-
-                    if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == Android.Content.PM.Permission.Granted)
+                    if (await Permissions.RequestAsync<Permissions.StorageWrite>() == PermissionStatus.Granted)
                     {
                         var manager = (Android.App.DownloadManager)GetSystemService(DownloadService);
                         manager.Enqueue(request);

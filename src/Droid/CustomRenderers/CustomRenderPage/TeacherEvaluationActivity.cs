@@ -142,9 +142,9 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             }
         }
 
-        private void MWebview_Download(object sender, DownloadEventArgs e)
+        private async void MWebview_Download(object sender, DownloadEventArgs e)
         {
-            var filename = Path.GetFileName(e.Url);
+            var filename = Net.Uri.Parse(e.Url).LastPathSegment;
 
             try
             {
@@ -162,7 +162,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 request.SetAllowedOverMetered(true);
                 request.SetAllowedOverRoaming(true);
 
-                if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == global::Android.Content.PM.Permission.Granted)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Q || ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == global::Android.Content.PM.Permission.Granted)
                 {
                     var dlManager = (DownloadManager)GetSystemService(Context.DownloadService);
                     dlManager.Enqueue(request);
@@ -172,8 +172,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 }
                 else
                 {
-                    Permissions.RequestAsync<Permissions.StorageWrite>();
-                    if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == global::Android.Content.PM.Permission.Granted)
+                    if (await Permissions.RequestAsync<Permissions.StorageWrite>() == PermissionStatus.Granted)
                     {
                         var dlManager = (DownloadManager)GetSystemService(Context.DownloadService);
                         dlManager.Enqueue(request);

@@ -128,9 +128,9 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             }
         }
 
-        void MWebview_Download(object sender, DownloadEventArgs e)
+        async void MWebview_Download(object sender, DownloadEventArgs e)
         {
-            var filename = Path.GetFileName(e.Url);
+            var filename = Net.Uri.Parse(e.Url).LastPathSegment;
 
             try
             {
@@ -148,7 +148,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 request.SetAllowedOverMetered(true);
                 request.SetAllowedOverRoaming(true);
 
-                if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == global::Android.Content.PM.Permission.Granted)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Q || ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == global::Android.Content.PM.Permission.Granted)
                 {
                     var dlManager = (DownloadManager)GetSystemService(Context.DownloadService);
                     dlManager.Enqueue(request);
@@ -158,8 +158,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 }
                 else
                 {
-                    Permissions.RequestAsync<Permissions.StorageWrite>();
-                    if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == global::Android.Content.PM.Permission.Granted)
+                    if (await Permissions.RequestAsync<Permissions.StorageWrite>() == PermissionStatus.Granted)
                     {
                         var dlManager = (DownloadManager)GetSystemService(Context.DownloadService);
                         dlManager.Enqueue(request);

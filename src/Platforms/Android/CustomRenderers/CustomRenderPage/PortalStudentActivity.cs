@@ -176,9 +176,9 @@ namespace MiroLia.Platforms.Android.CustomRenderers.CustomRenderPage
                 return ms.ToArray();
             }
         }
-        void MWebview_Download(object sender, DownloadEventArgs e)
+        async void MWebview_Download(object sender, DownloadEventArgs e)
         {
-            string MitexticFileName = System.IO.Path.GetFileName(e.Url);
+            string MitexticFileName = global::Android.Net.Uri.Parse(e.Url).LastPathSegment;
             try
             {
                 DownloadManager.Request dlRequest = new DownloadManager.Request(global::Android.Net.Uri.Parse(e.Url));
@@ -201,7 +201,7 @@ namespace MiroLia.Platforms.Android.CustomRenderers.CustomRenderPage
                 }
                 DownloadManager manager = (DownloadManager)((Context)this).GetSystemService(Context.DownloadService);
 
-                if (ContextCompat.CheckSelfPermission(this, global::Android.Manifest.Permission.WriteExternalStorage) == Permission.Granted)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Q || ContextCompat.CheckSelfPermission(this, global::Android.Manifest.Permission.WriteExternalStorage) == Permission.Granted)
                 {
 
                     manager.Enqueue(dlRequest);
@@ -209,8 +209,7 @@ namespace MiroLia.Platforms.Android.CustomRenderers.CustomRenderPage
                 }
                 else
                 {
-                    Permissions.RequestAsync<Permissions.StorageWrite>();
-                    if (ContextCompat.CheckSelfPermission(this, global::Android.Manifest.Permission.WriteExternalStorage) == Permission.Granted)
+                    if (await Permissions.RequestAsync<Permissions.StorageWrite>() == PermissionStatus.Granted)
                     {
                         manager.Enqueue(dlRequest);
                         Toast.MakeText(this.ApplicationContext, "File Downloaded", ToastLength.Long).Show();
