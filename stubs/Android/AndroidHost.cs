@@ -203,8 +203,7 @@ namespace Android.Runtime
 
         internal static bool IsWebAddress(string address) =>
             address.StartsWith("http://", StringComparison.OrdinalIgnoreCase)
-            || address.StartsWith("https://", StringComparison.OrdinalIgnoreCase)
-            || address.StartsWith("www.", StringComparison.OrdinalIgnoreCase);
+            || address.StartsWith("https://", StringComparison.OrdinalIgnoreCase);
 
         internal static void Open(string target, string by)
         {

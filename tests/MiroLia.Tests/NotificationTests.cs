@@ -96,7 +96,7 @@ public class NotificationTests
         var linkButton = activity.FindViewById<Android.Widget.Button>(MiroLia.Resource.Id.btnUrlDir);
         Assert.NotEqual(ViewStates.Gone, linkButton.Visibility);
         linkButton.PerformClick();
-        Assert.Contains(AndroidHost.Opened, o => o.Target.EndsWith("www.ejemplo.example/x"));
+        Assert.Contains(new Opening("http://www.ejemplo.example/x", "browser"), AndroidHost.Opened);
 
         activity.FindViewById<Android.Widget.Button>(MiroLia.Resource.Id.btnOk).PerformClick();
         Assert.True(activity.IsFinishing);
@@ -113,6 +113,18 @@ public class NotificationTests
         Assert.Equal(ViewStates.Gone, activity.FindViewById<Android.Widget.Button>(MiroLia.Resource.Id.btnUrlDir).Visibility);
     }
 
+    [Theory]
+    [InlineData("Sin clases mañana", "", "Sin clases mañana")]
+    [InlineData("Matrícula_Vea https://university.example/mi_matricula", "Matrícula", "Vea https://university.example/mi_matricula")]
+    public void PushTitleIsWhatComesBeforeTheFirstUnderscore(string body, string title, string message)
+    {
+        AppRun.Start();
+        new FirebaseService().OnMessageReceived(new RemoteMessage.Builder("device").AddData("message", body).Build());
+        var shown = Assert.Single(AndroidHost.Notifications);
+        Assert.Equal(title, shown.ContentTitle);
+        Assert.Equal(message, shown.ContentText);
+    }
+
     [Fact]
     public void NewTokenIsRegisteredAndPostedThenTaggedWithTheEmailAfterSignIn()
     {
@@ -124,5 +136,24 @@ public class NotificationTests
 
         AppRun.LogIn(Ana);
         Assert.True(Screen.WaitFor(() => AndroidHost.HubRegistrations.Any(r => r.Handle == "token-1" && r.Tags.SequenceEqual(new[] { Ana }))));
+    }
+
+    [Fact]
+    public void TokenThatCannotBePostedIsReportedAsAnError()
+    {
+        AppRun.Start();
+        MiroLia.Services.APIUrl.urlApiAccess = "http://127.0.0.1:9/"; // el servidor no responde
+        var console = Console.Out;
+        using var output = new StringWriter();
+        Console.SetOut(TextWriter.Synchronized(output));
+        try
+        {
+            new FirebaseService().OnNewToken("token-1");
+            Assert.True(Screen.WaitFor(() => output.ToString().Contains("[AppCenter Crashes] error: System.Net.Http.HttpRequestException")), output.ToString());
+        }
+        finally
+        {
+            Console.SetOut(console);
+        }
     }
 }

@@ -55,7 +55,7 @@ namespace MiroLia.Platforms.Android
         {
             var intent = new Intent(this, typeof(NotificationActivity));
 
-            string[] msgInfos = body.Split('_');
+            string[] msgInfos = body.Contains('_') ? body.Split('_', 2) : new[] { string.Empty, body };
 
             intent.AddFlags(ActivityFlags.ClearTop);
             intent.PutExtra("title", msgInfos[0]);
@@ -89,21 +89,21 @@ namespace MiroLia.Platforms.Android
             mainPage?.AddMessage(body);
         }
 
-        void SendRegistrationToServer(string token)
+        async void SendRegistrationToServer(string token)
         {
             // Register device to a Notification Hub
             try
             {
                 var hub = new NotificationHub(NotificationConstants.NotificationHubName, NotificationConstants.ListenConnectionString, this);
                 Registration registration = hub.Register(token, NotificationConstants.SubscriptionTags);
-                register(NotificationConstants.SubscriptionTags, token);
+                await register(NotificationConstants.SubscriptionTags, token);
                 string regID = registration.PNSHandle;
                 hub.RegisterTemplate(regID, "defaultTemplate", NotificationConstants.FCMTemplateBody, NotificationConstants.SubscriptionTags);                
                 Analytics.TrackEvent("Token saved in ANS");
 
                 Preferences.Set("AnsToken", token);
 
-                SendDeviceIdToServer(token);
+                await SendDeviceIdToServer(token);
             }
             catch (Exception ex)
             {
@@ -111,7 +111,7 @@ namespace MiroLia.Platforms.Android
                 Log.Error(NotificationConstants.DebugTag, "Error registering device: " + ex.Message);
             }
         }
-        void SendDeviceIdToServer(string pToken)
+        async Task SendDeviceIdToServer(string pToken)
         {
 
             client = new HttpClient();
@@ -127,7 +127,7 @@ namespace MiroLia.Platforms.Android
                     TokenTypeId = 1,
                     Active = true
                 };
-                tokenClient.PostDeviceTokenModelAsync(NewDeviceToken);
+                await tokenClient.PostDeviceTokenModelAsync(NewDeviceToken);
 
             }
             catch (Exception ex)
@@ -135,7 +135,7 @@ namespace MiroLia.Platforms.Android
                 Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
             }
         }
-        public async void register(string[] pTags, string pToken)
+        public async Task register(string[] pTags, string pToken)
         {
             var nh = new NotificationHubClient(
             NotificationConstants.ListenConnectionString, NotificationConstants.NotificationHubName);

@@ -98,7 +98,7 @@ namespace MiroLia.Platforms.Android
 
         void OpenUrl()
         {
-            Intent intent = new Intent(Intent.ActionView, global::Android.Net.Uri.Parse(_vLink));
+            Intent intent = new Intent(Intent.ActionView, global::Android.Net.Uri.Parse(_vLink.Contains("://") ? _vLink : "http://" + _vLink));
             this.StartActivity(intent);
         }
     }
