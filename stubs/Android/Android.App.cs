@@ -82,6 +82,10 @@ namespace Android.App
         {
         }
 
+        protected virtual void OnDestroy()
+        {
+        }
+
         internal void Create(Intent intent)
         {
             Intent = intent;
@@ -96,10 +100,12 @@ namespace Android.App
 
         public View FindViewById(int id) => _views.Find(id);
 
+        /// <summary>Closes the activity: it leaves the screen and is destroyed.</summary>
         public virtual void Finish()
         {
             IsFinishing = true;
             AndroidHost.Finished(this);
+            OnDestroy();
         }
     }
 

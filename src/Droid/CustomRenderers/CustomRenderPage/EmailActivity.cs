@@ -82,6 +82,13 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             Finish();
         }
 
+        protected override void OnDestroy()
+        {
+            dialog?.Dismiss();
+            dialog = null;
+            base.OnDestroy();
+        }
+
         internal class WebViewClientClass : WebViewClient
         {
             public override bool ShouldOverrideUrlLoading(WebView view, IWebResourceRequest request)
@@ -92,8 +99,9 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
 
             public override async void OnPageFinished(WebView view, string url)
             {
+                var loadingDialog = dialog;
                 await System.Threading.Tasks.Task.Delay(2000);
-                dialog.Hide();
+                loadingDialog?.Hide();
             }
         }
     }

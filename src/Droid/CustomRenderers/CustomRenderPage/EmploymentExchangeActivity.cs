@@ -103,6 +103,13 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             Finish();
         }
 
+        protected override void OnDestroy()
+        {
+            dialog?.Dismiss();
+            dialog = null;
+            base.OnDestroy();
+        }
+
         private static bool IsWebLink(string link)
         {
             if (string.IsNullOrEmpty(link))
@@ -117,7 +124,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
         {
             Felipecsl.GifImageViewLibrary.GifImageView mGifImageView = pGifImageView;
 
-            var stream = this.Assets.Open(pAnimatedGifName);
+            using var stream = this.Assets.Open(pAnimatedGifName);
             byte[] bytes = ConvertFileToByteArray(stream);
             mGifImageView.SetBytes(bytes);
             mGifImageView.StartAnimation();
@@ -217,8 +224,9 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 if (!redirect)
                 {
                     loadingFinished = true;
+                    var loadingDialog = dialog;
                     await System.Threading.Tasks.Task.Delay(2000);
-                    dialog.Hide();
+                    loadingDialog?.Hide();
                 }
                 else
                 {

@@ -101,6 +101,13 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             Finish();
         }
 
+        protected override void OnDestroy()
+        {
+            dialog?.Dismiss();
+            dialog = null;
+            base.OnDestroy();
+        }
+
         private static bool IsWebLink(string link)
         {
             if (string.IsNullOrEmpty(link))
@@ -115,7 +122,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
         {
             Felipecsl.GifImageViewLibrary.GifImageView mGifImageView = pGifImageView;
 
-            var stream = this.Assets.Open(pAnimatedGifName);
+            using var stream = this.Assets.Open(pAnimatedGifName);
             byte[] bytes = ConvertFileToByteArray(stream);
             mGifImageView.SetBytes(bytes);
             mGifImageView.StartAnimation();
@@ -215,8 +222,9 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 if (!redirect)
                 {
                     loadingFinished = true;
+                    var loadingDialog = dialog;
                     await System.Threading.Tasks.Task.Delay(3000);
-                    dialog.Hide();
+                    loadingDialog?.Hide();
                 }
                 else
                 {

@@ -89,11 +89,18 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
         {
             Finish();
         }
+
+        protected override void OnDestroy()
+        {
+            dialog?.Dismiss();
+            dialog = null;
+            base.OnDestroy();
+        }
         private Felipecsl.GifImageViewLibrary.GifImageView SetAnimatedImage(Felipecsl.GifImageViewLibrary.GifImageView pGifImageView, string pAnimatedGifName)
         {
             Felipecsl.GifImageViewLibrary.GifImageView mGifImageView = pGifImageView;
 
-            var stream = this.Assets.Open(pAnimatedGifName);
+            using var stream = this.Assets.Open(pAnimatedGifName);
             byte[] bytes = ConvertFileToByteArray(stream);
             mGifImageView.SetBytes(bytes);
             mGifImageView.StartAnimation();
@@ -193,8 +200,9 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 if (!redirect)
                 {
                     loadingFinished = true;
+                    var loadingDialog = dialog;
                     await System.Threading.Tasks.Task.Delay(2000);
-                    dialog.Hide();
+                    loadingDialog?.Hide();
                 }
                 else
                 {

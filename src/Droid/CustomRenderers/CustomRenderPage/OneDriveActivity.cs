@@ -102,6 +102,13 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             Finish();
         }
 
+        protected override void OnDestroy()
+        {
+            dialog?.Dismiss();
+            dialog = null;
+            base.OnDestroy();
+        }
+
         private static bool IsWebUrl(string url)
         {
             return System.Uri.TryCreate(url, System.UriKind.Absolute, out System.Uri uri)
@@ -111,7 +118,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
         private GifImageView SetAnimatedImage(GifImageView pGifImageView, String pAnimatedGifName)
         {
             GifImageView tempGifImageView = pGifImageView;
-            Stream fileStream = this.Assets.Open(pAnimatedGifName);
+            using Stream fileStream = this.Assets.Open(pAnimatedGifName);
             byte[] buffer = ConvertFileToByteArray(fileStream);
             tempGifImageView.SetBytes(buffer);
             tempGifImageView.StartAnimation();
@@ -156,8 +163,9 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 if (!redirect)
                 {
                     loadingFinished = true;
+                    var loadingDialog = dialog;
                     await Task.Delay(2000);
-                    dialog.Hide();
+                    loadingDialog?.Hide();
                 }
                 else
                     redirect = false;

@@ -103,7 +103,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
         private GifImageView SetAnimatedImage(GifImageView pGifImageView, string pAnimatedGifName)
         {
             GifImageView _imgGifImageView = pGifImageView;
-            Stream stream = this.Assets.Open(pAnimatedGifName);
+            using Stream stream = this.Assets.Open(pAnimatedGifName);
             byte[] bytes = ConvertFileToByteArray(stream);
             _imgGifImageView.SetBytes(bytes);
             _imgGifImageView.StartAnimation();
@@ -137,6 +137,13 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
         private void BtnClose_Click(object sender, EventArgs e)
         {
             Finish();
+        }
+
+        protected override void OnDestroy()
+        {
+            dialog?.Dismiss();
+            dialog = null;
+            base.OnDestroy();
         }
 
         private async void MWebview_Download(object sender, DownloadEventArgs e)
@@ -226,11 +233,12 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 if (!redirect)
                 {
                     loadingFinished = true;
+                    var loadingDialog = dialog;
                     await Task.Delay(2000);
                     CookieManager cookieManager = CookieManager.Instance;
                     string cookies = cookieManager.GetCookie(url);
                     Preferences.Set("CookiesOnUrl", cookies);
-                    dialog.Hide();
+                    loadingDialog?.Hide();
                 }
                 else
                 {

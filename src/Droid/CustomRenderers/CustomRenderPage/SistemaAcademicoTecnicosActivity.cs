@@ -76,7 +76,6 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             btnBack.Click += BtnBack_Click;
             btnForward.Click += BtnForward_Click;
             btnClose.Click += BtnClose_Click;
-            dialog.Hide();
         }
 
         void BtnForward_Click(object sender, EventArgs e)
@@ -91,7 +90,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
         {
             var cResult = pGifImageView;
 
-            var input = this.Assets.Open(pAnimatedGifName);
+            using var input = this.Assets.Open(pAnimatedGifName);
 
             var gifData = ConvertFileToByteArray(input);
 
@@ -126,6 +125,13 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
         private void BtnClose_Click(object sender, EventArgs e)
         {
             Finish();
+        }
+
+        protected override void OnDestroy()
+        {
+            dialog?.Dismiss();
+            dialog = null;
+            base.OnDestroy();
         }
 
         async void MWebview_Download(object sender, DownloadEventArgs e)
@@ -212,8 +218,9 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                     if (!redirect)
                     {
                         loadingFinished = true;
+                        var loadingDialog = dialog;
                         await Task.Delay(2000);
-                        SistemaAcademicoActivity.dialog.Hide();
+                        loadingDialog?.Hide();
                     }
                     else
                     {

@@ -113,11 +113,18 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             Finish();
         }
 
+        protected override void OnDestroy()
+        {
+            dialog?.Dismiss();
+            dialog = null;
+            base.OnDestroy();
+        }
+
         GifImageView SetAnimatedImage(GifImageView pGifImageView, string pAnimatedGifName)
         {
             var cResult = pGifImageView;
 
-            var input = this.Assets.Open(pAnimatedGifName);
+            using var input = this.Assets.Open(pAnimatedGifName);
 
             var gifData = ConvertFileToByteArray(input);
 
@@ -218,8 +225,9 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 if (!redirect)
                 {
                     loadingFinished = true;
+                    var loadingDialog = dialog;
                     await Task.Delay(2000);
-                    TeacherEvaluationActivity.dialog.Hide();
+                    loadingDialog?.Hide();
                 }
                 else
                 {

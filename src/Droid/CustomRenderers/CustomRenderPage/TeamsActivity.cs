@@ -99,11 +99,18 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             Finish();
         }
 
+        protected override void OnDestroy()
+        {
+            dialog?.Dismiss();
+            dialog = null;
+            base.OnDestroy();
+        }
+
         Felipecsl.GifImageViewLibrary.GifImageView SetAnimatedImage(Felipecsl.GifImageViewLibrary.GifImageView pGifImageView, string pAnimatedGifName)
         {
             var cResult = pGifImageView;
 
-            var input = this.Assets.Open(pAnimatedGifName);
+            using var input = this.Assets.Open(pAnimatedGifName);
 
             var gifData = ConvertFileToByteArray(input);
 
@@ -204,8 +211,9 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 if (!redirect)
                 {
                     loadingFinished = true;
+                    var loadingDialog = dialog;
                     await Task.Delay(2000);
-                    TeamsActivity.dialog.Hide();
+                    loadingDialog?.Hide();
                 }
                 else
                 {

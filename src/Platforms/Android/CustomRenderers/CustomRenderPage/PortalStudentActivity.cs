@@ -130,13 +130,20 @@ namespace MiroLia.Platforms.Android.CustomRenderers.CustomRenderPage
         {
             this.Finish();
         }
+
+        protected override void OnDestroy()
+        {
+            dialog?.Dismiss();
+            dialog = null;
+            base.OnDestroy();
+        }
         private Felipecsl.GifImageViewLibrary.GifImageView SetAnimatedImage(Felipecsl.GifImageViewLibrary.GifImageView pGifImageView, string pAnimatedGifName)
         {
             //Inicializar el loading Holding
             Felipecsl.GifImageViewLibrary.GifImageView gifImageView = pGifImageView;
 
             // Read your .gif file into a byte[]
-            Stream input = this.Assets.Open(pAnimatedGifName);
+            using Stream input = this.Assets.Open(pAnimatedGifName);
             byte[] bytes = ConvertFileToByteArray(input);
 
 

@@ -36,8 +36,9 @@ namespace MiroLia.Platforms.Android.CustomRenderers.CustomRenderPage
             if (!redirect)
             {
                 loadingFinished = true;
+                var loadingDialog = PortalStudentActivity.dialog;
                 await System.Threading.Tasks.Task.Delay(2000);
-                PortalStudentActivity.dialog.Hide();
+                loadingDialog?.Hide();
             }
             else
             {
