@@ -13,7 +13,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
     /// <summary>
     /// Correo académico en la web, cuando Outlook no está instalado
     /// </summary>
-    [Activity(Theme = "@style/MainTheme", Exported = true, ConfigurationChanges =
+    [Activity(Theme = "@style/MainTheme", Exported = false, ConfigurationChanges =
       global::Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize, ScreenOrientation = global::Android.Content.PM.ScreenOrientation.Portrait)]
     public class EmailActivity : Activity
     {
@@ -82,6 +82,13 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             Finish();
         }
 
+        protected override void OnDestroy()
+        {
+            dialog?.Dismiss();
+            dialog = null;
+            base.OnDestroy();
+        }
+
         internal class WebViewClientClass : WebViewClient
         {
             public override bool ShouldOverrideUrlLoading(WebView view, IWebResourceRequest request)
@@ -92,8 +99,9 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
 
             public override async void OnPageFinished(WebView view, string url)
             {
+                var loadingDialog = dialog;
                 await System.Threading.Tasks.Task.Delay(2000);
-                dialog.Hide();
+                loadingDialog?.Hide();
             }
         }
     }

@@ -18,7 +18,7 @@ using View = Android.Views.View;
 
 namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
 {
-    [Activity(Theme = "@style/MainTheme", Exported = true, ConfigurationChanges =
+    [Activity(Theme = "@style/MainTheme", Exported = false, ConfigurationChanges =
       global::Android.Content.PM.ConfigChanges.Orientation | Android.Content.PM.ConfigChanges.ScreenSize, ScreenOrientation = global::Android.Content.PM.ScreenOrientation.Portrait)]
     public class LibraryActivity : Activity
     {
@@ -101,6 +101,13 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             Finish();
         }
 
+        protected override void OnDestroy()
+        {
+            dialog?.Dismiss();
+            dialog = null;
+            base.OnDestroy();
+        }
+
         private static bool IsWebLink(string link)
         {
             if (string.IsNullOrEmpty(link))
@@ -115,7 +122,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
         {
             Felipecsl.GifImageViewLibrary.GifImageView mGifImageView = pGifImageView;
 
-            var stream = this.Assets.Open(pAnimatedGifName);
+            using var stream = this.Assets.Open(pAnimatedGifName);
             byte[] bytes = ConvertFileToByteArray(stream);
             mGifImageView.SetBytes(bytes);
             mGifImageView.StartAnimation();
@@ -136,9 +143,9 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             }
         }
 
-        void MWebview_Download(object sender, DownloadEventArgs e)
+        async void MWebview_Download(object sender, DownloadEventArgs e)
         {
-            string pDownloadFileName = System.IO.Path.GetFileName(e.Url);
+            string pDownloadFileName = Android.Net.Uri.Parse(e.Url).LastPathSegment;
             try
             {
                 DownloadManager.Request request = new DownloadManager.Request(Android.Net.Uri.Parse(e.Url));
@@ -161,7 +168,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 request.SetAllowedOverRoaming(true);
 
 
-                if (AndroidX.Core.Content.ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == Android.Content.PM.Permission.Granted)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Q || AndroidX.Core.Content.ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == Android.Content.PM.Permission.Granted)
                 {
                     DownloadManager manager = (DownloadManager)GetSystemService(Context.DownloadService);
                     manager.Enqueue(request);//enqueue file for Download
@@ -169,8 +176,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 }
                 else
                 {
-                    Permissions.RequestAsync<Permissions.StorageWrite>();
-                    if (AndroidX.Core.Content.ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == Android.Content.PM.Permission.Granted)
+                    if (await Permissions.RequestAsync<Permissions.StorageWrite>() == PermissionStatus.Granted)
                     {
                         DownloadManager manager = (DownloadManager)GetSystemService(Context.DownloadService);
                         manager.Enqueue(request);//enqueue file for Download
@@ -216,8 +222,9 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 if (!redirect)
                 {
                     loadingFinished = true;
+                    var loadingDialog = dialog;
                     await System.Threading.Tasks.Task.Delay(3000);
-                    dialog.Hide();
+                    loadingDialog?.Hide();
                 }
                 else
                 {

@@ -21,7 +21,7 @@ using View = Android.Views.View;
 
 namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
 {
-    [Activity(Theme = "@style/MainTheme", Exported = true, ConfigurationChanges = (ConfigChanges.Orientation | ConfigChanges.ScreenSize), ScreenOrientation = ScreenOrientation.Portrait)]
+    [Activity(Theme = "@style/MainTheme", Exported = false, ConfigurationChanges = (ConfigChanges.Orientation | ConfigChanges.ScreenSize), ScreenOrientation = ScreenOrientation.Portrait)]
     public class PdfViewerActivity : Activity
     {
         WebView webView;
@@ -101,6 +101,13 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             Finish();
         }
 
+        protected override void OnDestroy()
+        {
+            dialog?.Dismiss();
+            dialog = null;
+            base.OnDestroy();
+        }
+
         private static bool IsWebUrl(string url)
         {
             return System.Uri.TryCreate(url, System.UriKind.Absolute, out System.Uri uri)
@@ -110,7 +117,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
         private GifImageView SetAnimatedImage(GifImageView pGifImageView, String pAnimatedGifName)
         {
             GifImageView tempGifImageView = pGifImageView;
-            Stream fileStream = this.Assets.Open(pAnimatedGifName);
+            using Stream fileStream = this.Assets.Open(pAnimatedGifName);
             byte[] buffer = ConvertFileToByteArray(fileStream);
             tempGifImageView.SetBytes(buffer);
             tempGifImageView.StartAnimation();
@@ -155,8 +162,9 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 if (!redirect)
                 {
                     loadingFinished = true;
+                    var loadingDialog = dialog;
                     await Task.Delay(2000);
-                    dialog.Hide();
+                    loadingDialog?.Hide();
                 }
                 else
                     redirect = false;
@@ -166,9 +174,9 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 base.OnReceivedSslError(view, handler, error);
             }
         }
-        private void MWebview_Download(object sender, global::Android.Webkit.DownloadEventArgs e)
+        private async void MWebview_Download(object sender, global::Android.Webkit.DownloadEventArgs e)
         {
-            var fileName = Path.GetFileName(e.Url);
+            var fileName = global::Android.Net.Uri.Parse(e.Url).LastPathSegment;
 
             try
             {
@@ -185,15 +193,14 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 req.SetRequiresCharging(false);
                 req.SetAllowedOverMetered(true);
                 req.SetAllowedOverRoaming(true);
-                if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == Permission.Granted)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Q || ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == Permission.Granted)
                 {
                     ((DownloadManager)this.GetSystemService(Context.DownloadService)).Enqueue(req);
                     Toast.MakeText(ApplicationContext, "File Downloaded", ToastLength.Long).Show();
                 }
                 else
                 {
-                    Permissions.RequestAsync<Permissions.StorageWrite>();
-                    if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == Permission.Granted)
+                    if (await Permissions.RequestAsync<Permissions.StorageWrite>() == PermissionStatus.Granted)
                     {
                         ((DownloadManager)this.GetSystemService(Context.DownloadService)).Enqueue(req);
                         Toast.MakeText(ApplicationContext, "File Downloaded", ToastLength.Long).Show();

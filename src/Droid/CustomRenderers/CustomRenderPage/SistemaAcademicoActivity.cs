@@ -22,7 +22,7 @@ using ImageButton = Android.Widget.ImageButton;
 
 namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
 {
-    [Activity(Theme = "@style/MainTheme", ConfigurationChanges = (ConfigChanges.ScreenSize | ConfigChanges.Orientation), ScreenOrientation = (ScreenOrientation.Portrait), Exported = true)]
+    [Activity(Theme = "@style/MainTheme", ConfigurationChanges = (ConfigChanges.ScreenSize | ConfigChanges.Orientation), ScreenOrientation = (ScreenOrientation.Portrait), Exported = false)]
     public class SistemaAcademicoActivity : Activity
     {
         private WebView webView;
@@ -103,7 +103,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
         private GifImageView SetAnimatedImage(GifImageView pGifImageView, string pAnimatedGifName)
         {
             GifImageView _imgGifImageView = pGifImageView;
-            Stream stream = this.Assets.Open(pAnimatedGifName);
+            using Stream stream = this.Assets.Open(pAnimatedGifName);
             byte[] bytes = ConvertFileToByteArray(stream);
             _imgGifImageView.SetBytes(bytes);
             _imgGifImageView.StartAnimation();
@@ -139,9 +139,16 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             Finish();
         }
 
-        private void MWebview_Download(object sender, DownloadEventArgs e)
+        protected override void OnDestroy()
         {
-            var filename = System.IO.Path.GetFileName(e.Url);
+            dialog?.Dismiss();
+            dialog = null;
+            base.OnDestroy();
+        }
+
+        private async void MWebview_Download(object sender, DownloadEventArgs e)
+        {
+            var filename = Android.Net.Uri.Parse(e.Url).LastPathSegment;
             try
             {
 
@@ -165,7 +172,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 {
                     request.AddRequestHeader("cookie", mCookies);
                 }
-                if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == Android.Content.PM.Permission.Granted)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Q || ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == Android.Content.PM.Permission.Granted)
                 {
                     var manager = (Android.App.DownloadManager)GetSystemService(DownloadService);
                     manager.Enqueue(request);
@@ -173,9 +180,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 }
                 else
                 {
-                    Permissions.RequestAsync<Permissions.StorageWrite>();
-
-                    if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == Android.Content.PM.Permission.Granted)
+                    if (await Permissions.RequestAsync<Permissions.StorageWrite>() == PermissionStatus.Granted)
                     {
                         var manager = (Android.App.DownloadManager)GetSystemService(DownloadService);
                         manager.Enqueue(request);
@@ -228,11 +233,12 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 if (!redirect)
                 {
                     loadingFinished = true;
+                    var loadingDialog = dialog;
                     await Task.Delay(2000);
                     CookieManager cookieManager = CookieManager.Instance;
                     string cookies = cookieManager.GetCookie(url);
                     Preferences.Set("CookiesOnUrl", cookies);
-                    dialog.Hide();
+                    loadingDialog?.Hide();
                 }
                 else
                 {

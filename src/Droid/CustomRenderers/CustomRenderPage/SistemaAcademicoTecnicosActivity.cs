@@ -76,7 +76,6 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             btnBack.Click += BtnBack_Click;
             btnForward.Click += BtnForward_Click;
             btnClose.Click += BtnClose_Click;
-            dialog.Hide();
         }
 
         void BtnForward_Click(object sender, EventArgs e)
@@ -91,7 +90,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
         {
             var cResult = pGifImageView;
 
-            var input = this.Assets.Open(pAnimatedGifName);
+            using var input = this.Assets.Open(pAnimatedGifName);
 
             var gifData = ConvertFileToByteArray(input);
 
@@ -128,9 +127,16 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             Finish();
         }
 
-        void MWebview_Download(object sender, DownloadEventArgs e)
+        protected override void OnDestroy()
         {
-            var filename = Path.GetFileName(e.Url);
+            dialog?.Dismiss();
+            dialog = null;
+            base.OnDestroy();
+        }
+
+        async void MWebview_Download(object sender, DownloadEventArgs e)
+        {
+            var filename = Net.Uri.Parse(e.Url).LastPathSegment;
 
             try
             {
@@ -148,7 +154,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 request.SetAllowedOverMetered(true);
                 request.SetAllowedOverRoaming(true);
 
-                if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == global::Android.Content.PM.Permission.Granted)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Q || ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == global::Android.Content.PM.Permission.Granted)
                 {
                     var dlManager = (DownloadManager)GetSystemService(Context.DownloadService);
                     dlManager.Enqueue(request);
@@ -158,8 +164,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 }
                 else
                 {
-                    Permissions.RequestAsync<Permissions.StorageWrite>();
-                    if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == global::Android.Content.PM.Permission.Granted)
+                    if (await Permissions.RequestAsync<Permissions.StorageWrite>() == PermissionStatus.Granted)
                     {
                         var dlManager = (DownloadManager)GetSystemService(Context.DownloadService);
                         dlManager.Enqueue(request);
@@ -213,8 +218,9 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                     if (!redirect)
                     {
                         loadingFinished = true;
+                        var loadingDialog = dialog;
                         await Task.Delay(2000);
-                        SistemaAcademicoActivity.dialog.Hide();
+                        loadingDialog?.Hide();
                     }
                     else
                     {

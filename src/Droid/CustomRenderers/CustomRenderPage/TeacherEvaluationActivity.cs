@@ -20,7 +20,7 @@ using ImageButton = Android.Widget.ImageButton;
 
 namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
 {
-    [global::Android.App.ActivityAttribute(Theme = "@style/MainTheme", Exported = true, ConfigurationChanges = global::Android.Content.PM.ConfigChanges.Orientation | global::Android.Content.PM.ConfigChanges.ScreenSize, ScreenOrientation = global::Android.Content.PM.ScreenOrientation.Portrait)]
+    [global::Android.App.ActivityAttribute(Theme = "@style/MainTheme", Exported = false, ConfigurationChanges = global::Android.Content.PM.ConfigChanges.Orientation | global::Android.Content.PM.ConfigChanges.ScreenSize, ScreenOrientation = global::Android.Content.PM.ScreenOrientation.Portrait)]
     public class TeacherEvaluationActivity : Activity
     {
         WebView webView;
@@ -113,11 +113,18 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             Finish();
         }
 
+        protected override void OnDestroy()
+        {
+            dialog?.Dismiss();
+            dialog = null;
+            base.OnDestroy();
+        }
+
         GifImageView SetAnimatedImage(GifImageView pGifImageView, string pAnimatedGifName)
         {
             var cResult = pGifImageView;
 
-            var input = this.Assets.Open(pAnimatedGifName);
+            using var input = this.Assets.Open(pAnimatedGifName);
 
             var gifData = ConvertFileToByteArray(input);
 
@@ -142,9 +149,9 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             }
         }
 
-        private void MWebview_Download(object sender, DownloadEventArgs e)
+        private async void MWebview_Download(object sender, DownloadEventArgs e)
         {
-            var filename = Path.GetFileName(e.Url);
+            var filename = Net.Uri.Parse(e.Url).LastPathSegment;
 
             try
             {
@@ -162,7 +169,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 request.SetAllowedOverMetered(true);
                 request.SetAllowedOverRoaming(true);
 
-                if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == global::Android.Content.PM.Permission.Granted)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Q || ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == global::Android.Content.PM.Permission.Granted)
                 {
                     var dlManager = (DownloadManager)GetSystemService(Context.DownloadService);
                     dlManager.Enqueue(request);
@@ -172,8 +179,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 }
                 else
                 {
-                    Permissions.RequestAsync<Permissions.StorageWrite>();
-                    if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == global::Android.Content.PM.Permission.Granted)
+                    if (await Permissions.RequestAsync<Permissions.StorageWrite>() == PermissionStatus.Granted)
                     {
                         var dlManager = (DownloadManager)GetSystemService(Context.DownloadService);
                         dlManager.Enqueue(request);
@@ -219,8 +225,9 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 if (!redirect)
                 {
                     loadingFinished = true;
+                    var loadingDialog = dialog;
                     await Task.Delay(2000);
-                    TeacherEvaluationActivity.dialog.Hide();
+                    loadingDialog?.Hide();
                 }
                 else
                 {

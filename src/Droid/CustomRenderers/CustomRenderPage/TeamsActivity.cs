@@ -99,11 +99,18 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             Finish();
         }
 
+        protected override void OnDestroy()
+        {
+            dialog?.Dismiss();
+            dialog = null;
+            base.OnDestroy();
+        }
+
         Felipecsl.GifImageViewLibrary.GifImageView SetAnimatedImage(Felipecsl.GifImageViewLibrary.GifImageView pGifImageView, string pAnimatedGifName)
         {
             var cResult = pGifImageView;
 
-            var input = this.Assets.Open(pAnimatedGifName);
+            using var input = this.Assets.Open(pAnimatedGifName);
 
             var gifData = ConvertFileToByteArray(input);
 
@@ -128,9 +135,9 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             }
         }
 
-        void MWebview_Download(object sender, DownloadEventArgs e)
+        async void MWebview_Download(object sender, DownloadEventArgs e)
         {
-            var filename = Path.GetFileName(e.Url);
+            var filename = Net.Uri.Parse(e.Url).LastPathSegment;
 
             try
             {
@@ -148,7 +155,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 request.SetAllowedOverMetered(true);
                 request.SetAllowedOverRoaming(true);
 
-                if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == global::Android.Content.PM.Permission.Granted)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Q || ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == global::Android.Content.PM.Permission.Granted)
                 {
                     var dlManager = (DownloadManager)GetSystemService(Context.DownloadService);
                     dlManager.Enqueue(request);
@@ -158,8 +165,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 }
                 else
                 {
-                    Permissions.RequestAsync<Permissions.StorageWrite>();
-                    if (ContextCompat.CheckSelfPermission(this, Android.Manifest.Permission.WriteExternalStorage) == global::Android.Content.PM.Permission.Granted)
+                    if (await Permissions.RequestAsync<Permissions.StorageWrite>() == PermissionStatus.Granted)
                     {
                         var dlManager = (DownloadManager)GetSystemService(Context.DownloadService);
                         dlManager.Enqueue(request);
@@ -205,8 +211,9 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
                 if (!redirect)
                 {
                     loadingFinished = true;
+                    var loadingDialog = dialog;
                     await Task.Delay(2000);
-                    TeamsActivity.dialog.Hide();
+                    loadingDialog?.Hide();
                 }
                 else
                 {

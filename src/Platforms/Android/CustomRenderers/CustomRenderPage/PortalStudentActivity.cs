@@ -28,7 +28,7 @@ using ImageButton = Android.Widget.ImageButton;
 
 namespace MiroLia.Platforms.Android.CustomRenderers.CustomRenderPage
 {
-    [Activity(Theme = "@style/Maui.SplashTheme", Exported = true, ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize, ScreenOrientation = ScreenOrientation.Portrait)]
+    [Activity(Theme = "@style/Maui.SplashTheme", Exported = false, ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize, ScreenOrientation = ScreenOrientation.Portrait)]
     public class PortalStudentActivity : Activity
     {
 
@@ -130,13 +130,20 @@ namespace MiroLia.Platforms.Android.CustomRenderers.CustomRenderPage
         {
             this.Finish();
         }
+
+        protected override void OnDestroy()
+        {
+            dialog?.Dismiss();
+            dialog = null;
+            base.OnDestroy();
+        }
         private Felipecsl.GifImageViewLibrary.GifImageView SetAnimatedImage(Felipecsl.GifImageViewLibrary.GifImageView pGifImageView, string pAnimatedGifName)
         {
             //Inicializar el loading Holding
             Felipecsl.GifImageViewLibrary.GifImageView gifImageView = pGifImageView;
 
             // Read your .gif file into a byte[]
-            Stream input = this.Assets.Open(pAnimatedGifName);
+            using Stream input = this.Assets.Open(pAnimatedGifName);
             byte[] bytes = ConvertFileToByteArray(input);
 
 
@@ -176,9 +183,9 @@ namespace MiroLia.Platforms.Android.CustomRenderers.CustomRenderPage
                 return ms.ToArray();
             }
         }
-        void MWebview_Download(object sender, DownloadEventArgs e)
+        async void MWebview_Download(object sender, DownloadEventArgs e)
         {
-            string MitexticFileName = System.IO.Path.GetFileName(e.Url);
+            string MitexticFileName = global::Android.Net.Uri.Parse(e.Url).LastPathSegment;
             try
             {
                 DownloadManager.Request dlRequest = new DownloadManager.Request(global::Android.Net.Uri.Parse(e.Url));
@@ -201,7 +208,7 @@ namespace MiroLia.Platforms.Android.CustomRenderers.CustomRenderPage
                 }
                 DownloadManager manager = (DownloadManager)((Context)this).GetSystemService(Context.DownloadService);
 
-                if (ContextCompat.CheckSelfPermission(this, global::Android.Manifest.Permission.WriteExternalStorage) == Permission.Granted)
+                if (Build.VERSION.SdkInt >= BuildVersionCodes.Q || ContextCompat.CheckSelfPermission(this, global::Android.Manifest.Permission.WriteExternalStorage) == Permission.Granted)
                 {
 
                     manager.Enqueue(dlRequest);
@@ -209,8 +216,7 @@ namespace MiroLia.Platforms.Android.CustomRenderers.CustomRenderPage
                 }
                 else
                 {
-                    Permissions.RequestAsync<Permissions.StorageWrite>();
-                    if (ContextCompat.CheckSelfPermission(this, global::Android.Manifest.Permission.WriteExternalStorage) == Permission.Granted)
+                    if (await Permissions.RequestAsync<Permissions.StorageWrite>() == PermissionStatus.Granted)
                     {
                         manager.Enqueue(dlRequest);
                         Toast.MakeText(this.ApplicationContext, "File Downloaded", ToastLength.Long).Show();
