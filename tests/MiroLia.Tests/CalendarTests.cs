@@ -13,12 +13,14 @@ public class CalendarTests
 
     static List<string> Rows(Calendar calendar) => calendar.EventsSection.Children.OfType<Element>().Select(v => string.Join(" | ", Screen.Texts(v))).ToList();
 
-    // Institucional (pestaña del portal): eventos del servidor agrupados por instante, un día con
-    // dos eventos, uno vacío y las tres formas del detalle (horas, "Todo el día", imagen).
+    // Institucional (pestaña del portal): eventos del servidor agrupados por día, un día con dos
+    // eventos a horas distintas, uno vacío y las tres formas del detalle (horas, "Todo el día", imagen).
     [Fact]
     public void InstitutionalCalendarShowsTheDaysEventsAndTheirDetail()
     {
-        var portal = AppRun.Start(Ana);
+        AppRun.Start();
+        lock (AppRun.Server) AppRun.Server.Events[1]["date"] = "2025-03-10T14:00:00+00:00";
+        var portal = AppRun.LogIn(Ana);
         AppRun.Tap(portal, "OnCalendarioTapped");
         var page = AppRun.Find<InstitutionalCalendarPage>(portal, "calendarPage");
         Assert.True(Screen.WaitFor(() => page.IsVisible));

@@ -64,10 +64,10 @@ public class InstitutionalCalendarViewModel : BaseViewModel
             // runs.
             foreach (var data in eventData.ToList())
             {
-                DateTime date = data.Date.UtcDateTime;
-                // This groups every event sharing the exact same UTC instant, not the same
-                // calendar day; 08:00 and 09:00 on one date become two entries.
-                List<InstitutionalCalendarModel> modelDataFiltered = eventData.Where(data => data.Date.UtcDateTime == date).ToList();
+                // The calendar day the server gives (its hour dropped), which is the key the
+                // calendar and the page look up; 08:00 and 09:00 on one date share one entry.
+                DateTime date = data.Date.Date;
+                List<InstitutionalCalendarModel> modelDataFiltered = eventData.Where(data => data.Date.Date == date).ToList();
 
                 if (modelDataFiltered.Count > 0)
                 {
@@ -78,7 +78,7 @@ public class InstitutionalCalendarViewModel : BaseViewModel
 
                 // Later copies of an already-added date find nothing in the filter above, so the
                 // Count check skips them and a duplicate key is never added.
-                eventData.RemoveAll(data => data.Date.UtcDateTime == date);
+                eventData.RemoveAll(data => data.Date.Date == date);
 
             }
 
