@@ -58,6 +58,11 @@ public partial class InstitutionalCalendarPage
             var selectedDate = CalendarControl.SelectedDate.GetValueOrDefault();
             FilterEventsByDate(selectedDate);
         }
+        // The events arrive after the page is built; the day shown is filtered again with them.
+        else if (e.PropertyName == nameof(CalendarControl.Events))
+        {
+            FilterEventsByDate(CalendarControl.SelectedDate ?? DateTime.Today);
+        }
     }
 
     private void FilterEventsByDate(DateTime selectedDate)

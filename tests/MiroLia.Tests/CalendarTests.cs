@@ -26,6 +26,7 @@ public class CalendarTests
         Assert.True(Screen.WaitFor(() => page.IsVisible));
         var calendar = AppRun.Find<Calendar>(page, "CalendarControl");
         var list = AppRun.Find<CollectionView>(page, "EventsCollectionView");
+        Assert.True(Screen.WaitFor(() => calendar.Events.Count == 3));
 
         calendar.SelectedDate = new DateTime(2025, 3, 10);
         var rows = Screen.Texts(list);
@@ -49,6 +50,19 @@ public class CalendarTests
         Assert.Matches("^10 de .*2025 / Detalles / Charla para estudiantes de primer ingreso. / 14:00 - 16:00 img=$", Detail(new DateTime(2025, 3, 10), 1));
         Assert.EndsWith("/ No hay lecciones en ninguna sede. / Todo el día img=", Detail(new DateTime(2025, 4, 11), 0));
         Assert.Matches("^21 de .*2025 img=Uri: .*/EventsImages/feria-empleo.png$", Detail(new DateTime(2025, 5, 21), 0));
+
+        // Con el servidor lento, la página se construye sin detener el hilo principal y el día
+        // elegido muestra sus eventos cuando llegan.
+        InstitutionalCalendarPage slow = null;
+        var free = false;
+        lock (AppRun.Server)
+        {
+            AndroidHost.Post(() => slow = new InstitutionalCalendarPage());
+            AndroidHost.Post(() => free = true);
+            Assert.True(Screen.WaitFor(() => free, 3));
+            AppRun.Find<Calendar>(slow, "CalendarControl").SelectedDate = new DateTime(2025, 3, 10);
+        }
+        Assert.True(Screen.WaitFor(() => Screen.Texts(AppRun.Find<CollectionView>(slow, "EventsCollectionView")).Count == 2));
     }
 
     // Calendario de tareas (perfil): el JSON agrupado por fecha de inicio, solo "assign";

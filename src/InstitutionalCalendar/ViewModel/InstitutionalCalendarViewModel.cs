@@ -19,7 +19,7 @@ public class InstitutionalCalendarViewModel : BaseViewModel
     #endregion
 
     #region props
-    public EventCollection Events { get; set; }
+    public EventCollection Events { get; set; } = new EventCollection();
     public CultureInfo Culture
     {
         get
@@ -41,24 +41,28 @@ public class InstitutionalCalendarViewModel : BaseViewModel
         // "es-ES", which the calendar needs for formatting.
         var currentCultureData = CultureInfo.CurrentCulture.ToString();
         Culture = CultureInfo.CreateSpecificCulture(currentCultureData);
-        // Loaded synchronously in the constructor, so building this view model blocks until the
-        // request ends.
-        Events = GetEvents();
+        // Loaded without blocking the constructor: Events starts empty and is replaced, and the
+        // change announced, when the request ends.
+        LoadEvents();
 
     }
     #endregion
 
     #region methods
 
-    public EventCollection GetEvents()
+    private async void LoadEvents()
+    {
+        Events = await GetEvents();
+        OnPropertyChanged(nameof(Events));
+    }
+
+    public async Task<EventCollection> GetEvents()
     {
         var events = new EventCollection();
 
         try
         {
-            // This blocks on the async call; on the UI thread this stalls rendering and can
-            // deadlock if the client resumes on that thread.
-            List<InstitutionalCalendarModel> eventData = _institutionalCalendarClient.GetEventsForAppAsync().GetAwaiter().GetResult().ToList();
+            List<InstitutionalCalendarModel> eventData = (await _institutionalCalendarClient.GetEventsForAppAsync()).ToList();
 
             // The loop iterates a copy, since RemoveAll below shrinks eventData while the loop
             // runs.
