@@ -151,12 +151,14 @@ public class ProfileTests
     [Fact]
     public void CardFallsBackToTecAndUnknownStudentGetsEmptyStates()
     {
-        // Sofía solo está en el Tec: sus datos y la foto de relleno.
-        var card = AppRun.Find<VirtualCardPage>(AppRun.Start("sofia.rojas@university.example"), "cardPage");
+        // Sofía solo está en el Tec: sus datos, la foto de relleno y su financiamiento.
+        var sofia = AppRun.Start("sofia.rojas@university.example");
+        var card = AppRun.Find<VirtualCardPage>(sofia, "cardPage");
         Assert.Equal(("Sofía Rojas Jiménez", "Técnico en Contabilidad"),
             (AppRun.Find<Label>(card, "lblName").Text, AppRun.Find<Label>(card, "lblCareer").Text));
         var placeholder = typeof(App).Assembly.GetManifestResourceStream("MiroLia.Resources.Images.no_profile.png");
         Assert.Equal(placeholder.Length, Bytes(AppRun.Find<Image>(card, "imgProfile").Source).Length);
+        Assert.StartsWith("Número: T-2050", Assert.Single(Rows(Push<Financing>(AppRun.Find<UserInformationPage>(sofia, "profilePage"), "FinancingTapGestureRecognizer_Tapped"))));
 
         // Un estudiante que ningún sistema conoce: carné en blanco, sin cursos, sin financiamiento.
         const string nobody = "pedro.nadie@university.example";

@@ -40,9 +40,8 @@ namespace MiroLia.StudentFinancing.ViewModel
         }
 
         /// <summary>
-        /// Both services run inside one try with an empty catch. If the first request fails, the
-        /// second is never made. If the second fails, the rows already added from the first are
-        /// kept. Any failure yields a partial or empty list rather than an error.
+        /// Each service runs inside its own try, so a failed first request does not keep the second
+        /// from being made; a failure is written to the console and leaves out that service's rows.
         /// </summary>
         public ObservableCollection<EFinanciamientoList> SetEFinancimientos()
         {
@@ -77,8 +76,15 @@ namespace MiroLia.StudentFinancing.ViewModel
                     lis.Add(EFinanciamientoList);
 
                 }
+            }
+            catch (Exception e)
+            {
+                Console.WriteLine(e.Message);
+            }
 
-                list = this.GetEFinancimientoTec(UserEmail);
+            try
+            {
+                var list = this.GetEFinancimientoTec(UserEmail);
 
                 foreach (var element in list.accountsReceivables)
                 {
@@ -100,8 +106,9 @@ namespace MiroLia.StudentFinancing.ViewModel
 
 
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                Console.WriteLine(e.Message);
             }
 
             return lis;
