@@ -64,8 +64,8 @@ internal class CourseStudentViewModel {
 
     /// <summary>
     /// Courses from the first system come first, then those from the second, both looked up by the
-    /// signed-in user's email. If either request throws, the outer catch returns only the courses
-    /// added before the failure.
+    /// signed-in user's email. Each system has its own try: a failure is written to the console and
+    /// leaves out that system's courses, not the other's.
     /// </summary>
     public List<ECursoXEstudiante> SetInformacionCursoXEstudiante() {
         string email = (Microsoft.Maui.Controls.Application.Current as App).UserEmail;
@@ -114,6 +114,9 @@ internal class CourseStudentViewModel {
 
                 list.Add(curso);
             }
+        }
+        catch (Exception e) { Console.WriteLine(e.Message); }
+        try {
             var listCursoXEstudianeTec = GetInformacionCursoXEstudianteTec(email);
             foreach (EInformacionCursoXEstudiante item in listCursoXEstudianeTec)
             {
@@ -157,7 +160,7 @@ internal class CourseStudentViewModel {
             }
 
         }
-        catch (Exception) { }
+        catch (Exception e) { Console.WriteLine(e.Message); }
 
         return list;
     }
