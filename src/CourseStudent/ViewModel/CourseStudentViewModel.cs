@@ -166,16 +166,15 @@ internal class CourseStudentViewModel {
     }
 
     /// <summary>
-    /// A group is opened whenever an item's title differs from the previous item's, and each group
-    /// takes every course with that title from the whole list, in list order.
+    /// A group is opened the first time an item's title appears, and each group takes every course
+    /// with that title from the whole list, in list order.
     /// </summary>
     public List<EListCursoPorPeriodo> SetInfoCollectionView() {
         List<EListCursoPorPeriodo> listaFinal = new List<EListCursoPorPeriodo>();
-        // Starts empty so the first item always opens a group; an empty course list gives no
-        // groups.
+        // An empty course list gives no groups.
         string title = "";
         foreach (ECursoXEstudiante item in informacionCursoXEstudiantes) {
-            if (title != item.title)
+            if (!listaFinal.Exists(data => data.PeriodTitle == item.title))
             {
                 title = item.title;
                 EListCursoPorPeriodo listCursoPeriodo = new EListCursoPorPeriodo(title, informacionCursoXEstudiantes.FindAll(data => data.title == title));
