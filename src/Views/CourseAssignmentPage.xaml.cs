@@ -18,6 +18,9 @@ public partial class CourseAssignmentPage : ContentPage
 
     private async void OnCollectionViewSelectionChanged(object sender, SelectionChangedEventArgs e)
     {
+        // A cleared selection (an item deselected) has no item to open.
+        if (e.CurrentSelection.FirstOrDefault() is not ECourseAssignment)
+            return;
         // get the current item of the collection
         string? moduleName = (e.CurrentSelection.FirstOrDefault() as ECourseAssignment)?.modulename;
         // A module name of "assign" with id 42 gives .../mod/assign/view.php?id=42.

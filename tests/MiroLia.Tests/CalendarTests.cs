@@ -99,10 +99,19 @@ public class CalendarTests
         AppRun.Tap(portal, "OnPerfilTapped");
         AppRun.Tap(AppRun.Find<UserInformationPage>(portal, "profilePage"), "CourseTapGestureRecognizer_Tapped");
         AppRun.Tap(AppRun.Shown<CourseStudentViewPage>(), "Assignments_Clicked");
-        var rows = Screen.Texts(AppRun.Shown<CourseAssignmentPage>());
+        var assignments = AppRun.Shown<CourseAssignmentPage>();
+        var rows = Screen.Texts(assignments);
         Assert.Equal(3, rows.Count);
         Assert.All(rows, r => Assert.DoesNotContain("Quiz", r));
         Assert.Contains(rows, r => r.Contains("Proyecto final"));
+
+        // Elegir una abre su página; al volver, quitar la selección no abre nada.
+        var list = Find<CollectionView>(assignments);
+        list.SelectedItem = list.ItemsSource.Cast<object>().First();
+        AppRun.Shown<Views.WebView>().Navigation.PopAsync().Wait();
+        list.SelectedItem = null;
+        Screen.Settle();
+        Assert.Same(assignments, Screen.Current);
     }
 
     // Mapa universitario: nada en el programa abre UniversityMapListViewPage (los enlaces de mapa
