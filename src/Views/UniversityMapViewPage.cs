@@ -230,7 +230,14 @@ public partial class UniversityMapViewPage : ContentPage
             longitudeTo = to.longitude;
         }
 
-        await NavigateTo(latitudeTo, longitudeTo, "Campus Norte");
+        try
+        {
+            await NavigateTo(latitudeTo, longitudeTo, "Campus Norte");
+        }
+        catch (Exception)
+        {
+            await DisplayAlert("Error", AppResources.ErrorOpeningLocations, "Ok");
+        }
     }
 
     public async Task NavigateTo(double latitude, double longitude, string name)
