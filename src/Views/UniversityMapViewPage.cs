@@ -129,6 +129,7 @@ public partial class UniversityMapViewPage : ContentPage
         }
         catch (Exception)
         {
+            await DisplayAlert("Error", AppResources.ErrorOpeningLocations, "Ok");
         }
     }
 
