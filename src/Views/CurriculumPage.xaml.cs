@@ -121,6 +121,9 @@ namespace MiroLia.Views
             // While a document is shown, back returns to the list and stays on this page.
             if (isPdfVisible)
             {
+                // A document left before it loaded must not have its handler fire on the next plan's
+                // blank page.
+                PdfWebView.Navigated -= PdfWebView_Navigated;
                 ListViewMajorPlan.IsVisible = true;
                 PdfWebView.IsVisible = false;
                 isPdfVisible = false;
