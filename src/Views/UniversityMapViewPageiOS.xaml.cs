@@ -327,6 +327,13 @@ public partial class UniversityMapViewPageiOS : ContentPage
         {
             return;
         }
+        // Without the device position (FillPicker reads 0 the same way) there is no start point,
+        // so no route is built from 0,0.
+        if (_latitude == 0)
+        {
+            await DisplayAlert("Mapa Universitario", "No se ha podido obtener su ubicación actual, por favor verifique que tiene activada la ubicaión en su teléfono móvil.", "Ok");
+            return;
+        }
         double latitud = 0;
         double longitud = 0;
 
