@@ -149,7 +149,7 @@ public partial class UniversityMapViewPageiOS : ContentPage
         pickerFrom.ItemDisplayBinding = new Binding("name");
 
         // Modifies the list for the second picker
-        var to = listAddresses.Where(x => x.name != "Ubicación actual").ToList();
+        var to = listAddresses.Where(x => x.name != AppResources.CurrentLocation).ToList();
         // The destination list is a separate filtered copy, so pickerFrom keeps its full list.
         pickerTo.ItemsSource = to;
         pickerTo.ItemDisplayBinding = new Binding("name");
