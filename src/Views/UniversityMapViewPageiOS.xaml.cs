@@ -149,7 +149,7 @@ public partial class UniversityMapViewPageiOS : ContentPage
         pickerFrom.ItemDisplayBinding = new Binding("name");
 
         // Modifies the list for the second picker
-        var to = listAddresses.Where(x => x.name != "Ubicación actual").ToList();
+        var to = listAddresses.Where(x => x.name != AppResources.CurrentLocation).ToList();
         // The destination list is a separate filtered copy, so pickerFrom keeps its full list.
         pickerTo.ItemsSource = to;
         pickerTo.ItemDisplayBinding = new Binding("name");
@@ -325,6 +325,13 @@ public partial class UniversityMapViewPageiOS : ContentPage
         // Empty means there is neither a single search match nor a selected classroom.
         if (_building == "")
         {
+            return;
+        }
+        // Without the device position (FillPicker reads 0 the same way) there is no start point,
+        // so no route is built from 0,0.
+        if (_latitude == 0)
+        {
+            await DisplayAlert("Mapa Universitario", "No se ha podido obtener su ubicación actual, por favor verifique que tiene activada la ubicaión en su teléfono móvil.", "Ok");
             return;
         }
         double latitud = 0;

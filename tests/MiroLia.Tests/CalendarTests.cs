@@ -13,17 +13,20 @@ public class CalendarTests
 
     static List<string> Rows(Calendar calendar) => calendar.EventsSection.Children.OfType<Element>().Select(v => string.Join(" | ", Screen.Texts(v))).ToList();
 
-    // Institucional (pestaña del portal): eventos del servidor agrupados por instante, un día con
-    // dos eventos, uno vacío y las tres formas del detalle (horas, "Todo el día", imagen).
+    // Institucional (pestaña del portal): eventos del servidor agrupados por día, un día con dos
+    // eventos a horas distintas, uno vacío y las tres formas del detalle (horas, "Todo el día", imagen).
     [Fact]
     public void InstitutionalCalendarShowsTheDaysEventsAndTheirDetail()
     {
-        var portal = AppRun.Start(Ana);
+        AppRun.Start();
+        lock (AppRun.Server) AppRun.Server.Events[1]["date"] = "2025-03-10T14:00:00+00:00";
+        var portal = AppRun.LogIn(Ana);
         AppRun.Tap(portal, "OnCalendarioTapped");
         var page = AppRun.Find<InstitutionalCalendarPage>(portal, "calendarPage");
         Assert.True(Screen.WaitFor(() => page.IsVisible));
         var calendar = AppRun.Find<Calendar>(page, "CalendarControl");
         var list = AppRun.Find<CollectionView>(page, "EventsCollectionView");
+        Assert.True(Screen.WaitFor(() => calendar.Events.Count == 3));
 
         calendar.SelectedDate = new DateTime(2025, 3, 10);
         var rows = Screen.Texts(list);
@@ -47,6 +50,19 @@ public class CalendarTests
         Assert.Matches("^10 de .*2025 / Detalles / Charla para estudiantes de primer ingreso. / 14:00 - 16:00 img=$", Detail(new DateTime(2025, 3, 10), 1));
         Assert.EndsWith("/ No hay lecciones en ninguna sede. / Todo el día img=", Detail(new DateTime(2025, 4, 11), 0));
         Assert.Matches("^21 de .*2025 img=Uri: .*/EventsImages/feria-empleo.png$", Detail(new DateTime(2025, 5, 21), 0));
+
+        // Con el servidor lento, la página se construye sin detener el hilo principal y el día
+        // elegido muestra sus eventos cuando llegan.
+        InstitutionalCalendarPage slow = null;
+        var free = false;
+        lock (AppRun.Server)
+        {
+            AndroidHost.Post(() => slow = new InstitutionalCalendarPage());
+            AndroidHost.Post(() => free = true);
+            Assert.True(Screen.WaitFor(() => free, 3));
+            AppRun.Find<Calendar>(slow, "CalendarControl").SelectedDate = new DateTime(2025, 3, 10);
+        }
+        Assert.True(Screen.WaitFor(() => Screen.Texts(AppRun.Find<CollectionView>(slow, "EventsCollectionView")).Count == 2));
     }
 
     // Calendario de tareas (perfil): el JSON agrupado por fecha de inicio, solo "assign";
@@ -83,10 +99,19 @@ public class CalendarTests
         AppRun.Tap(portal, "OnPerfilTapped");
         AppRun.Tap(AppRun.Find<UserInformationPage>(portal, "profilePage"), "CourseTapGestureRecognizer_Tapped");
         AppRun.Tap(AppRun.Shown<CourseStudentViewPage>(), "Assignments_Clicked");
-        var rows = Screen.Texts(AppRun.Shown<CourseAssignmentPage>());
+        var assignments = AppRun.Shown<CourseAssignmentPage>();
+        var rows = Screen.Texts(assignments);
         Assert.Equal(3, rows.Count);
         Assert.All(rows, r => Assert.DoesNotContain("Quiz", r));
         Assert.Contains(rows, r => r.Contains("Proyecto final"));
+
+        // Elegir una abre su página; al volver, quitar la selección no abre nada.
+        var list = Find<CollectionView>(assignments);
+        list.SelectedItem = list.ItemsSource.Cast<object>().First();
+        AppRun.Shown<Views.WebView>().Navigation.PopAsync().Wait();
+        list.SelectedItem = null;
+        Screen.Settle();
+        Assert.Same(assignments, Screen.Current);
     }
 
     // Mapa universitario: nada en el programa abre UniversityMapListViewPage (los enlaces de mapa

@@ -64,8 +64,8 @@ internal class CourseStudentViewModel {
 
     /// <summary>
     /// Courses from the first system come first, then those from the second, both looked up by the
-    /// signed-in user's email. If either request throws, the outer catch returns only the courses
-    /// added before the failure.
+    /// signed-in user's email. Each system has its own try: a failure is written to the console and
+    /// leaves out that system's courses, not the other's.
     /// </summary>
     public List<ECursoXEstudiante> SetInformacionCursoXEstudiante() {
         string email = (Microsoft.Maui.Controls.Application.Current as App).UserEmail;
@@ -114,6 +114,9 @@ internal class CourseStudentViewModel {
 
                 list.Add(curso);
             }
+        }
+        catch (Exception e) { Console.WriteLine(e.Message); }
+        try {
             var listCursoXEstudianeTec = GetInformacionCursoXEstudianteTec(email);
             foreach (EInformacionCursoXEstudiante item in listCursoXEstudianeTec)
             {
@@ -157,22 +160,21 @@ internal class CourseStudentViewModel {
             }
 
         }
-        catch (Exception) { }
+        catch (Exception e) { Console.WriteLine(e.Message); }
 
         return list;
     }
 
     /// <summary>
-    /// A group is opened whenever an item's title differs from the previous item's, and each group
-    /// takes every course with that title from the whole list, in list order.
+    /// A group is opened the first time an item's title appears, and each group takes every course
+    /// with that title from the whole list, in list order.
     /// </summary>
     public List<EListCursoPorPeriodo> SetInfoCollectionView() {
         List<EListCursoPorPeriodo> listaFinal = new List<EListCursoPorPeriodo>();
-        // Starts empty so the first item always opens a group; an empty course list gives no
-        // groups.
+        // An empty course list gives no groups.
         string title = "";
         foreach (ECursoXEstudiante item in informacionCursoXEstudiantes) {
-            if (title != item.title)
+            if (!listaFinal.Exists(data => data.PeriodTitle == item.title))
             {
                 title = item.title;
                 EListCursoPorPeriodo listCursoPeriodo = new EListCursoPorPeriodo(title, informacionCursoXEstudiantes.FindAll(data => data.title == title));

@@ -19,7 +19,7 @@ public class InstitutionalCalendarViewModel : BaseViewModel
     #endregion
 
     #region props
-    public EventCollection Events { get; set; }
+    public EventCollection Events { get; set; } = new EventCollection();
     public CultureInfo Culture
     {
         get
@@ -41,33 +41,37 @@ public class InstitutionalCalendarViewModel : BaseViewModel
         // "es-ES", which the calendar needs for formatting.
         var currentCultureData = CultureInfo.CurrentCulture.ToString();
         Culture = CultureInfo.CreateSpecificCulture(currentCultureData);
-        // Loaded synchronously in the constructor, so building this view model blocks until the
-        // request ends.
-        Events = GetEvents();
+        // Loaded without blocking the constructor: Events starts empty and is replaced, and the
+        // change announced, when the request ends.
+        LoadEvents();
 
     }
     #endregion
 
     #region methods
 
-    public EventCollection GetEvents()
+    private async void LoadEvents()
+    {
+        Events = await GetEvents();
+        OnPropertyChanged(nameof(Events));
+    }
+
+    public async Task<EventCollection> GetEvents()
     {
         var events = new EventCollection();
 
         try
         {
-            // This blocks on the async call; on the UI thread this stalls rendering and can
-            // deadlock if the client resumes on that thread.
-            List<InstitutionalCalendarModel> eventData = _institutionalCalendarClient.GetEventsForAppAsync().GetAwaiter().GetResult().ToList();
+            List<InstitutionalCalendarModel> eventData = (await _institutionalCalendarClient.GetEventsForAppAsync()).ToList();
 
             // The loop iterates a copy, since RemoveAll below shrinks eventData while the loop
             // runs.
             foreach (var data in eventData.ToList())
             {
-                DateTime date = data.Date.UtcDateTime;
-                // This groups every event sharing the exact same UTC instant, not the same
-                // calendar day; 08:00 and 09:00 on one date become two entries.
-                List<InstitutionalCalendarModel> modelDataFiltered = eventData.Where(data => data.Date.UtcDateTime == date).ToList();
+                // The calendar day the server gives (its hour dropped), which is the key the
+                // calendar and the page look up; 08:00 and 09:00 on one date share one entry.
+                DateTime date = data.Date.Date;
+                List<InstitutionalCalendarModel> modelDataFiltered = eventData.Where(data => data.Date.Date == date).ToList();
 
                 if (modelDataFiltered.Count > 0)
                 {
@@ -78,7 +82,7 @@ public class InstitutionalCalendarViewModel : BaseViewModel
 
                 // Later copies of an already-added date find nothing in the filter above, so the
                 // Count check skips them and a duplicate key is never added.
-                eventData.RemoveAll(data => data.Date.UtcDateTime == date);
+                eventData.RemoveAll(data => data.Date.Date == date);
 
             }
 
