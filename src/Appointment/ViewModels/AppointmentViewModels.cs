@@ -149,7 +149,7 @@ public class AppointmentViewModels
             {
                 Career_Name = AppResources.PreschoolAndPrimaryEducationLbl,
                 Image = "preschool_and_primary_education.png",
-                Url =  "https://outlook.office365.com/owa/calendar/DireccinEducacinPreescolaryPrimaria@university.example/bookings/"
+                Url =  "https://outlook.office365.com/owa/calendar/DireccinEnseanzadelIngln@university.example/bookings/"
             },
             new EAppointment()
             {
