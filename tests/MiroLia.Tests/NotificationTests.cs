@@ -150,14 +150,14 @@ public class NotificationTests
     public void TokenThatCannotBePostedIsReportedAsAnError()
     {
         AppRun.Start();
-        MiroLia.Services.APIUrl.urlApiAccess = "http://127.0.0.1:9/"; // el servidor no responde
+        MiroLia.Services.APIUrl.urlApiAccess += "fuera/"; // el backend no guarda el token
         var console = Console.Out;
         using var output = new StringWriter();
         Console.SetOut(TextWriter.Synchronized(output));
         try
         {
             new FirebaseService().OnNewToken("token-1");
-            Assert.True(Screen.WaitFor(() => output.ToString().Contains("[AppCenter Crashes] error: System.Net.Http.HttpRequestException")), output.ToString());
+            Assert.True(Screen.WaitFor(() => output.ToString().Contains("[AppCenter Crashes] error: ApiAccess.ApiException")), output.ToString());
         }
         finally
         {
