@@ -395,7 +395,6 @@ namespace MiroLia
           AppCenterLog.Info(LogTag, "Sending error report");
           ErrorReport report = e.Report;
 
-          var a = report.AppErrorTime;
           AppCenterLog.Info(LogTag, report.AppErrorTime.ToString());
         }
 
@@ -404,7 +403,6 @@ namespace MiroLia
           AppCenterLog.Info(LogTag, "Sent error report");
           ErrorReport report = e.Report;
 
-          var a = report.AppErrorTime;
           AppCenterLog.Info(LogTag, report.AppErrorTime.ToString());
 
           // Retrieve the android details associated with your crash.
@@ -419,7 +417,6 @@ namespace MiroLia
           AppCenterLog.Info(LogTag, "Failed to send error report");
           ErrorReport report = e.Report;
 
-          var a = report.AppErrorTime;
           AppCenterLog.Info(LogTag, report.AppErrorTime.ToString());
 
           // Check if there is something special to do if sending the error report failed.
