@@ -67,7 +67,7 @@ public class AssigmentCalendarViewModel : BaseViewModel
 
     private EListCourseAssignment GetAssigmentsJson()
     {
-        EListCourseAssignment assigments = new EListCourseAssignment(); ;
+        EListCourseAssignment assigments = new EListCourseAssignment();
 
         // The resource name must match the embedded file's namespace and folder path. A mismatch
         // gives a null stream, and the StreamReader constructor then throws.
