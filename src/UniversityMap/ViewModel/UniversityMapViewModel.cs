@@ -156,28 +156,28 @@ namespace MiroLia.UniversityMap.ViewModel
         /// </summary>
         private WrpAddresses GetAddressHeadquarter(string fileName)
         {
-            WrpAddresses levelEducations = new WrpAddresses();
+            WrpAddresses addresses = new WrpAddresses();
 
             using (System.IO.Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("MiroLia.Resources.JsonFiles.Campus." + fileName))
             using (System.IO.StreamReader reader = new System.IO.StreamReader(stream))
             {
-                levelEducations = Newtonsoft.Json.JsonConvert.DeserializeObject<WrpAddresses>(reader.ReadToEnd());
+                addresses = Newtonsoft.Json.JsonConvert.DeserializeObject<WrpAddresses>(reader.ReadToEnd());
             }
 
-            return levelEducations;
+            return addresses;
         }
 
         private WrpClassrooms GetClassrooms(string fileName)
         {
-            WrpClassrooms levelEducations = new WrpClassrooms();
+            WrpClassrooms classrooms = new WrpClassrooms();
 
             using (System.IO.Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream("MiroLia.Resources.JsonFiles.Campus." + fileName))
             using (System.IO.StreamReader reader = new System.IO.StreamReader(stream))
             {
-                levelEducations = Newtonsoft.Json.JsonConvert.DeserializeObject<WrpClassrooms>(reader.ReadToEnd());
+                classrooms = Newtonsoft.Json.JsonConvert.DeserializeObject<WrpClassrooms>(reader.ReadToEnd());
             }
 
-            return levelEducations;
+            return classrooms;
         }
     }
 }
