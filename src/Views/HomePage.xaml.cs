@@ -55,7 +55,7 @@ public partial class HomePage : ContentView
             {
                 // Advances one slide every 10 seconds and wraps to the first with the modulo: with
                 // 3 slides, position 2 becomes 0. Returning true keeps the timer repeating.
-                ImagesCarousel.Position = (ImagesCarousel.Position + 1) % Slides.Count; ;
+                ImagesCarousel.Position = (ImagesCarousel.Position + 1) % Slides.Count;
                 return true;
             });
         }
@@ -461,7 +461,7 @@ public partial class HomePage : ContentView
         var url = isAndroid ? $"https://play.google.com/store/apps/details?id={androidStoreAppId}" : $"https://apps.apple.com/us/app/campus/id0000000000";
 
         // answer is true only when the update button is pressed.
-        var answer = await Application.Current.MainPage.DisplayAlert(AppResources.NewVersionLbl, AppResources.NewVersionMessage, AppResources.UpdateAppLbl, AppResources.OkAlertMessage); ;
+        var answer = await Application.Current.MainPage.DisplayAlert(AppResources.NewVersionLbl, AppResources.NewVersionMessage, AppResources.UpdateAppLbl, AppResources.OkAlertMessage);
 
         // Process action
         if (answer)

@@ -248,7 +248,7 @@ public partial class MainPage : ContentPage
         Func<string, string, bool> IsNewVersionAvailable = (currentVersion, remoteVersion) =>
         {
             var segmentedCurrentVersion = currentVersion.Split('.');
-            var segmentedRemoteVersion = (remoteVersion ?? "").Split('.');;
+            var segmentedRemoteVersion = (remoteVersion ?? "").Split('.');
             
             
             // The loop runs over the segments of the longer version, and a segment missing from
