@@ -53,7 +53,6 @@ public partial class ContactUsListViewPage : ContentPage
                 }
                 catch (Exception ex)
                 {
-                    var message = ex.Message;
                     await DisplayAlert("Error", AppResources.OpenWSErrorLbl, "Ok");
                 }
                 break;

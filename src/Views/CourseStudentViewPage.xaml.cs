@@ -35,7 +35,6 @@ public partial class CourseStudentViewPage : ContentPage
         }
         catch (Exception ex)
         {
-            var mes = ex.Message;
         }
     }
 

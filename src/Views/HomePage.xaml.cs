@@ -151,7 +151,6 @@ public partial class HomePage : ContentView
             .WithTenantId(oAuthSettings.TennantID)
             .Build();
 
-        string[] scopes = oAuthSettings.Scopes.Split(' ');
         var accounts = await client.GetAccountsAsync();
         return accounts.FirstOrDefault().Username;
     }

@@ -23,7 +23,6 @@ public partial class InstitutionalCalendarPage
             case Device.Android:
                 break;
             case Device.iOS:
-                var tilte = MiroLia.Resources.Strings.AppResources.InstitutionalCalendar;
                 break;
         }
         // Fills the heading and list for today before any date is picked.

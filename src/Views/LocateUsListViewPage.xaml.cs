@@ -50,7 +50,6 @@ public partial class LocateUsListViewPage : ContentPage
                 }
                 catch (Exception ex)
                 {
-                    var errorMessage = ex.Message;
                     await DisplayAlert("Error", MiroLia.Resources.Strings.AppResources.ErrorOpeningLocations, "Ok");
                 }
                 break;
@@ -61,7 +60,6 @@ public partial class LocateUsListViewPage : ContentPage
                 }
                 catch (Exception ex)
                 {
-                    var errorMessage = ex.Message;
                     await DisplayAlert("Error", MiroLia.Resources.Strings.AppResources.ErrorOpeningLocations, "Ok");
                 }
                 break;
@@ -72,7 +70,6 @@ public partial class LocateUsListViewPage : ContentPage
                 }
                 catch (Exception ex)
                 {
-                    var errorMessage = ex.Message;
                     await DisplayAlert("Error", MiroLia.Resources.Strings.AppResources.ErrorOpeningLocations, "Ok");
                 }
                 break;

@@ -107,7 +107,6 @@ public partial class MainPage : ContentPage
                catch (Exception ex)
                {
                    Crashes.TrackError(ex);
-                   var errorMsg = ex.Message;
                    await DisplayAlert(AppResources.ErrorAlert, AppResources.LogInValidationMessage, AppResources.OkAlertMessage);
                }
                finally

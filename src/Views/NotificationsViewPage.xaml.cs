@@ -95,7 +95,6 @@ namespace MiroLia.Views
             }
             catch(Exception x)
             {
-                string e11 = x.Message;
             }
             ((ListView)sender).SelectedItem = null;
         }
@@ -119,7 +118,6 @@ namespace MiroLia.Views
             }
             catch(Exception x)
             {
-                string e11 = x.Message;
                 indicator.IsVisible = false;
                 indicator.IsRunning = false;
                 await DisplayAlert(MiroLia.Resources.Strings.AppResources.ErrorAlert, MiroLia.Resources.Strings.AppResources.ErrorHandlingUserAction, MiroLia.Resources.Strings.AppResources.OkAlertMessage);

@@ -58,9 +58,8 @@ namespace MiroLia.Views
                     }
                     catch (Exception ex)
                     {
-                        // The exception text is kept only in a local; the user sees a generic
+                        // The exception text is not shown; the user sees a generic
                         // message.
-                        var message = ex.Message;
                         await DisplayAlert("Error", AppResources.ErrorOpeningLocations, "Ok");
                     }
                     break;
@@ -79,7 +78,6 @@ namespace MiroLia.Views
                     }
                     catch (Exception ex)
                     {
-                        var message = ex.Message;
                         await DisplayAlert("Error", AppResources.ErrorOpeningLocations, "Ok");
                     }
                     break;
