@@ -271,32 +271,32 @@ public partial class UniversityMapViewPage : ContentPage
     /// </summary>
     public string Building(string data)
     {
-		string r = "";
+		string buildingResult = "";
 
         switch (data)
         {
 			case "A":
-				r = "Edificio A";
+				buildingResult = "Edificio A";
 				break;
 			case "B":
-				r = "Edificio B";
+				buildingResult = "Edificio B";
 				break;
 			case "C":
-				r = "Edificio C";
+				buildingResult = "Edificio C";
 				break;
 			case "D":
-                r = "Edificio D";
+                buildingResult = "Edificio D";
                 break;
 			case "F":
-				r = "Edificio F";
+				buildingResult = "Edificio F";
 				break;
 			case "G":
-				r = "Edificio G";
+				buildingResult = "Edificio G";
 				break;
 			case "S":
-				r = "STEM Center";
+				buildingResult = "STEM Center";
 				break;
 		}
-        return r;
+        return buildingResult;
     }
 }

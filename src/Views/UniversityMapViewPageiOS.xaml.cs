@@ -357,20 +357,20 @@ public partial class UniversityMapViewPageiOS : ContentPage
     // Selection changed event of the collectionview on the building classroom list
     private void collectionClassroom_SelectionChanged(object sender, SelectionChangedEventArgs e)
     {
-        var name = ((IEnumerable<object>)e.CurrentSelection).FirstOrDefault() as ListClassroom;
+        var selectedClassroom = ((IEnumerable<object>)e.CurrentSelection).FirstOrDefault() as ListClassroom;
         // The selection becomes null when it is cleared, for example after ItemsSource is replaced
         // below.
-        if (name == null)
+        if (selectedClassroom == null)
         {
             return;
         }
-        var classroom = name.name;
-        var floor = name.floor;
+        var classroom = selectedClassroom.name;
+        var floor = selectedClassroom.floor;
         // Selecting a classroom sets the building letter the same way a single search match does.
         _building = classroom.Substring(0, 1);
         // The list is narrowed to the entries matching the chosen name and floor.
-        var nameBuilding = _universityMapViewModel.listClassrooms.Where(x => x.name == classroom && x.floor == floor);
-        collectionClassroom.ItemsSource = nameBuilding;
+        var classroomsFiltered = _universityMapViewModel.listClassrooms.Where(x => x.name == classroom && x.floor == floor);
+        collectionClassroom.ItemsSource = classroomsFiltered;
     }
 
     // Converts the letter of the building to full name of the building
