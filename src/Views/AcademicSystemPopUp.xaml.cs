@@ -17,11 +17,11 @@ public partial class AcademicSystemPopUp : Popup
 
     private void InitializeLabels()
     {
-        var value = MiroLia.Resources.Strings.AppResources.PortalPageOnlineEnrollment;
+        var title = MiroLia.Resources.Strings.AppResources.PortalPageOnlineEnrollment;
         // Only the last space becomes a line break, so "Online Enrollment Portal" shows as "Online
         // Enrollment" over "Portal". A title with no space gives -1 here, and Remove then throws.
-        int value2 = value.LastIndexOf(" ");
-        lblAcademic.Text = value.Remove(value2, " ".Length).Insert(value2, Environment.NewLine);
+        int indexOfBlankSpace = title.LastIndexOf(" ");
+        lblAcademic.Text = title.Remove(indexOfBlankSpace, " ".Length).Insert(indexOfBlankSpace, Environment.NewLine);
         PortalPageOnlineEnrollment.Text = MiroLia.Resources.Strings.AppResources.lblGradeSelected;
         PortalPageOnlineEnrollmentTec.Text = MiroLia.Resources.Strings.AppResources.lblTechniciansSelected;
     }

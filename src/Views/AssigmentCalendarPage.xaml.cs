@@ -41,9 +41,9 @@ public partial class AssigmentCalendarPage : ContentPage
             // Example: modulename "assign", contextid 42 gives ".../mod/assign/view.php?id=42".
             var url = "https://www.campus.example/moodle3/mod/" + moduleName + "/view.php?id=" + contextid;
 
-            var item = DependencyService.Get<IVirtualCampusPageInterface>();
+            var virtualCampusPage = DependencyService.Get<IVirtualCampusPageInterface>();
 
-            item.ExecuteCommand(url);
+            virtualCampusPage.ExecuteCommand(url);
         }
     }
 }

@@ -27,9 +27,9 @@ public partial class CourseAssignmentPage : ContentPage
         int resourceId = (e.CurrentSelection.FirstOrDefault() as ECourseAssignment).contextid;
 
         //convert into url
-        string currentID = "https://www.campus.example/moodle3/mod/" + moduleName + "/view.php?id=" + resourceId;
+        string url = "https://www.campus.example/moodle3/mod/" + moduleName + "/view.php?id=" + resourceId;
 
-        await Navigation.PushAsync(new WebView(currentID));
+        await Navigation.PushAsync(new WebView(url));
 
     }
 

@@ -43,11 +43,11 @@ public partial class CourseStudentViewPage : ContentPage
         var label = (Label)sender;
         // The cast assumes the tapped label is inside the course item template, so its
         // BindingContext is the ECursoXEstudiante row for that card.
-        var _curso = (ECursoXEstudiante) label.BindingContext;
+        var curso = (ECursoXEstudiante) label.BindingContext;
         // Courses without a meeting link show the label but tapping does nothing.
-        if (!string.IsNullOrEmpty(_curso.teamsUrl))
+        if (!string.IsNullOrEmpty(curso.teamsUrl))
         {
-            DependencyService.Get<ITeamsPageInterface>().ExecuteCommand(_curso.teamsUrl);
+            DependencyService.Get<ITeamsPageInterface>().ExecuteCommand(curso.teamsUrl);
         }
     }
 }

@@ -340,9 +340,9 @@ public partial class HomePage : ContentView
         //Obtener version de la store
         string itunesStoreVersion = await _appVersionService.GetLatestVersionAvailableOnStores();
         //comparar versiones
-        bool newVersionAvailable = new Func<string, string, bool>((c, remote) =>
+        bool newVersionAvailable = new Func<string, string, bool>((current, remote) =>
         {
-            var cCurrent = c.Split('.');
+            var cCurrent = current.Split('.');
             var cRemote = (remote ?? "").Split('.');
 
             // Compares the versions part by part as integers, so "1.10" is newer than "1.9" (10 >

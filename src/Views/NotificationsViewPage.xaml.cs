@@ -85,13 +85,13 @@ namespace MiroLia.Views
                 return;
             try
             {
-                NotificationsClass notification1 = (NotificationsClass)e.Item;
+                NotificationsClass notification = (NotificationsClass)e.Item;
                 HttpClient httpClient = new HttpClient();
                 userEmailModelsClient = new ApiAccess.UserEmailModelsClient(httpClient);
                 // Not awaited, so navigation goes ahead without waiting for the read mark, and a
                 // failure of this call is not caught here.
-                userEmailModelsClient.PostNotificationManagmentAsync((App.Current as App).UserEmail, notification1.CampaignId, true);
-                await Navigation.PushAsync(new NotificationContentPage(notification1.title, notification1.Message, false));
+                userEmailModelsClient.PostNotificationManagmentAsync((App.Current as App).UserEmail, notification.CampaignId, true);
+                await Navigation.PushAsync(new NotificationContentPage(notification.title, notification.Message, false));
             }
             catch(Exception x)
             {
