@@ -357,7 +357,7 @@ public partial class UniversityMapViewPageiOS : ContentPage
     // Selection changed event of the collectionview on the building classroom list
     private void collectionClassroom_SelectionChanged(object sender, SelectionChangedEventArgs e)
     {
-        var selectedClassroom = ((IEnumerable<object>)e.CurrentSelection).FirstOrDefault() as ListClassroom;
+        var selectedClassroom = e.CurrentSelection.FirstOrDefault() as ListClassroom;
         // The selection becomes null when it is cleared, for example after ItemsSource is replaced
         // below.
         if (selectedClassroom == null)
