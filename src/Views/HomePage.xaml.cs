@@ -55,7 +55,7 @@ public partial class HomePage : ContentView
             {
                 // Advances one slide every 10 seconds and wraps to the first with the modulo: with
                 // 3 slides, position 2 becomes 0. Returning true keeps the timer repeating.
-                ImagesCarousel.Position = (ImagesCarousel.Position + 1) % Slides.Count; ;
+                ImagesCarousel.Position = (ImagesCarousel.Position + 1) % Slides.Count;
                 return true;
             });
         }
@@ -151,7 +151,6 @@ public partial class HomePage : ContentView
             .WithTenantId(oAuthSettings.TennantID)
             .Build();
 
-        string[] scopes = oAuthSettings.Scopes.Split(' ');
         var accounts = await client.GetAccountsAsync();
         return accounts.FirstOrDefault().Username;
     }
@@ -341,9 +340,9 @@ public partial class HomePage : ContentView
         //Obtener version de la store
         string itunesStoreVersion = await _appVersionService.GetLatestVersionAvailableOnStores();
         //comparar versiones
-        bool newVersionAvailable = new Func<string, string, bool>((c, remote) =>
+        bool newVersionAvailable = new Func<string, string, bool>((current, remote) =>
         {
-            var cCurrent = c.Split('.');
+            var cCurrent = current.Split('.');
             var cRemote = (remote ?? "").Split('.');
 
             // Compares the versions part by part as integers, so "1.10" is newer than "1.9" (10 >
@@ -461,7 +460,7 @@ public partial class HomePage : ContentView
         var url = isAndroid ? $"https://play.google.com/store/apps/details?id={androidStoreAppId}" : $"https://apps.apple.com/us/app/campus/id0000000000";
 
         // answer is true only when the update button is pressed.
-        var answer = await Application.Current.MainPage.DisplayAlert(AppResources.NewVersionLbl, AppResources.NewVersionMessage, AppResources.UpdateAppLbl, AppResources.OkAlertMessage); ;
+        var answer = await Application.Current.MainPage.DisplayAlert(AppResources.NewVersionLbl, AppResources.NewVersionMessage, AppResources.UpdateAppLbl, AppResources.OkAlertMessage);
 
         // Process action
         if (answer)

@@ -107,7 +107,6 @@ public partial class MainPage : ContentPage
                catch (Exception ex)
                {
                    Crashes.TrackError(ex);
-                   var errorMsg = ex.Message;
                    await DisplayAlert(AppResources.ErrorAlert, AppResources.LogInValidationMessage, AppResources.OkAlertMessage);
                }
                finally
@@ -248,7 +247,7 @@ public partial class MainPage : ContentPage
         Func<string, string, bool> IsNewVersionAvailable = (currentVersion, remoteVersion) =>
         {
             var segmentedCurrentVersion = currentVersion.Split('.');
-            var segmentedRemoteVersion = (remoteVersion ?? "").Split('.');;
+            var segmentedRemoteVersion = (remoteVersion ?? "").Split('.');
             
             
             // The loop runs over the segments of the longer version, and a segment missing from

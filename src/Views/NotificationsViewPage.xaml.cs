@@ -85,17 +85,16 @@ namespace MiroLia.Views
                 return;
             try
             {
-                NotificationsClass notification1 = (NotificationsClass)e.Item;
+                NotificationsClass notification = (NotificationsClass)e.Item;
                 HttpClient httpClient = new HttpClient();
                 userEmailModelsClient = new ApiAccess.UserEmailModelsClient(httpClient);
                 // Not awaited, so navigation goes ahead without waiting for the read mark, and a
                 // failure of this call is not caught here.
-                userEmailModelsClient.PostNotificationManagmentAsync((App.Current as App).UserEmail, notification1.CampaignId, true);
-                await Navigation.PushAsync(new NotificationContentPage(notification1.title, notification1.Message, false));
+                userEmailModelsClient.PostNotificationManagmentAsync((App.Current as App).UserEmail, notification.CampaignId, true);
+                await Navigation.PushAsync(new NotificationContentPage(notification.title, notification.Message, false));
             }
             catch(Exception x)
             {
-                string e11 = x.Message;
             }
             ((ListView)sender).SelectedItem = null;
         }
@@ -119,7 +118,6 @@ namespace MiroLia.Views
             }
             catch(Exception x)
             {
-                string e11 = x.Message;
                 indicator.IsVisible = false;
                 indicator.IsRunning = false;
                 await DisplayAlert(MiroLia.Resources.Strings.AppResources.ErrorAlert, MiroLia.Resources.Strings.AppResources.ErrorHandlingUserAction, MiroLia.Resources.Strings.AppResources.OkAlertMessage);
