@@ -51,7 +51,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             }
 
             base.OnCreate(savedInstanceState);
-            SetContentView(2131427381);
+            SetContentView(Resource.Layout.PortalStudentlayout);
 
             var displaymetrics = Resources.DisplayMetrics;
             int width = displaymetrics.WidthPixels;
@@ -62,18 +62,18 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             dialog = new AlertDialog.Builder(this).Create();
             var inflater = (Android.Views.LayoutInflater)GetSystemService(Android.App.Application.LayoutInflaterService);
 
-            Android.Views.View viewdialog = inflater.Inflate(2131427380, null);
+            Android.Views.View viewdialog = inflater.Inflate(Resource.Layout.dialoggifimage, null);
             gifImageView = SetAnimatedImage(viewdialog.FindViewById<GifImageView>(
-            2131230721), "MatriculaAnimated.gif");
+            Resource.Id.gifImageView), "MatriculaAnimated.gif");
 
             dialog.SetView(viewdialog);
             dialog.Show();
 
 
-            webView = FindViewById<WebView>(2131231255);
-            btnBack = FindViewById<ImageButton>(2131230831);
-            btnForward = FindViewById<ImageButton>(2131230833);
-            btnClose = FindViewById<ImageButton>(2131230832);
+            webView = FindViewById<WebView>(Resource.Id.webView);
+            btnBack = FindViewById<ImageButton>(Resource.Id.btnBack);
+            btnForward = FindViewById<ImageButton>(Resource.Id.btnForward);
+            btnClose = FindViewById<ImageButton>(Resource.Id.btnClose);
 
             webView.SetWebViewClient(new WebViewClientClass());
             webView.Download += MWebview_Download;
