@@ -185,17 +185,17 @@ namespace MiroLia.Platforms.Android.CustomRenderers.CustomRenderPage
         }
         async void MWebview_Download(object sender, DownloadEventArgs e)
         {
-            string MitexticFileName = global::Android.Net.Uri.Parse(e.Url).LastPathSegment;
+            string fileName = global::Android.Net.Uri.Parse(e.Url).LastPathSegment;
             try
             {
                 DownloadManager.Request dlRequest = new DownloadManager.Request(global::Android.Net.Uri.Parse(e.Url));
                 var mimeTypeMap = global::Android.Webkit.MimeTypeMap.Singleton;
-                var mimeType = global::Android.Webkit.MimeTypeMap.GetFileExtensionFromUrl(e.Url);
-                var ext = mimeTypeMap.GetMimeTypeFromExtension(mimeType);
-                dlRequest.SetMimeType(ext);
+                var extension = global::Android.Webkit.MimeTypeMap.GetFileExtensionFromUrl(e.Url);
+                var mimeType = mimeTypeMap.GetMimeTypeFromExtension(extension);
+                dlRequest.SetMimeType(mimeType);
                 dlRequest.SetNotificationVisibility(DownloadVisibility.VisibleNotifyCompleted);
-                dlRequest.SetDestinationInExternalPublicDir(global::Android.OS.Environment.DirectoryDownloads, MitexticFileName);
-                dlRequest.SetTitle(MitexticFileName);
+                dlRequest.SetDestinationInExternalPublicDir(global::Android.OS.Environment.DirectoryDownloads, fileName);
+                dlRequest.SetTitle(fileName);
                 dlRequest.SetDescription("Downloading");
                 dlRequest.SetAllowedNetworkTypes(DownloadNetwork.Mobile | DownloadNetwork.Wifi);
                 dlRequest.SetRequiresCharging(false);
