@@ -44,9 +44,9 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             SetContentView(Resource.Layout.Activity_AppWeb);
 
             // Get the screen size.
-            Android.Util.DisplayMetrics windowManager = this.Resources.DisplayMetrics;
-            int width = (int)windowManager.WidthPixels;
-            int height = (int)windowManager.HeightPixels;
+            Android.Util.DisplayMetrics displayMetrics = this.Resources.DisplayMetrics;
+            int width = (int)displayMetrics.WidthPixels;
+            int height = (int)displayMetrics.HeightPixels;
             RelativeLayout.LayoutParams layoutParams = new RelativeLayout.LayoutParams(width, height);
             layoutParams.AddRule(LayoutRules.AlignParentBottom);
             dialog = new global::Android.App.AlertDialog.Builder(this).Create();
@@ -181,9 +181,9 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             try
             {
                 DownloadManager.Request req = new DownloadManager.Request(global::Android.Net.Uri.Parse(e.Url));
-                var url = MimeTypeMap.Singleton;
+                var mimeTypeMap = MimeTypeMap.Singleton;
                 var extension = MimeTypeMap.GetFileExtensionFromUrl(e.Url);
-                var mimeType = url.GetMimeTypeFromExtension(extension);
+                var mimeType = mimeTypeMap.GetMimeTypeFromExtension(extension);
                 req.SetMimeType(mimeType);
                 req.SetNotificationVisibility(DownloadVisibility.VisibleNotifyCompleted);
                 req.SetDestinationInExternalPublicDir(global::Android.OS.Environment.DirectoryDownloads, fileName);
