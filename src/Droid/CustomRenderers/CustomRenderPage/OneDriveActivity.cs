@@ -46,8 +46,8 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
 
             // Get the screen size.
             Android.Util.DisplayMetrics displayMetrics = this.Resources.DisplayMetrics;
-            int width = (int)displayMetrics.WidthPixels;
-            int height = (int)displayMetrics.HeightPixels;
+            int width = displayMetrics.WidthPixels;
+            int height = displayMetrics.HeightPixels;
             RelativeLayout.LayoutParams layoutParams = new RelativeLayout.LayoutParams(width, height);
             layoutParams.AddRule(LayoutRules.AlignParentBottom);
             dialog = new global::Android.App.AlertDialog.Builder(this).Create();

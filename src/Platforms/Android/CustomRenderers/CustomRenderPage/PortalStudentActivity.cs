@@ -206,7 +206,7 @@ namespace MiroLia.Platforms.Android.CustomRenderers.CustomRenderPage
                     string cookie = Preferences.Get("CookiesOnUrl", string.Empty);
                     dlRequest.AddRequestHeader("cookie", cookie.ToString());
                 }
-                DownloadManager manager = (DownloadManager)((Context)this).GetSystemService(Context.DownloadService);
+                DownloadManager manager = (DownloadManager)this.GetSystemService(Context.DownloadService);
 
                 if (Build.VERSION.SdkInt >= BuildVersionCodes.Q || ContextCompat.CheckSelfPermission(this, global::Android.Manifest.Permission.WriteExternalStorage) == Permission.Granted)
                 {
