@@ -49,8 +49,8 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             int width = metrics.WidthPixels;
             int height = metrics.HeightPixels;
 
-            var bgView = new RelativeLayout.LayoutParams(width, height);
-            bgView.AddRule(LayoutRules.AlignParentBottom);
+            var layoutParams = new RelativeLayout.LayoutParams(width, height);
+            layoutParams.AddRule(LayoutRules.AlignParentBottom);
 
             dialog = new AlertDialog.Builder(this).Create();
             // xml animation layout

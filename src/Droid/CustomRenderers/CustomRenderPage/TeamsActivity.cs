@@ -46,8 +46,8 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             int width = metrics.WidthPixels;
             int height = metrics.HeightPixels;
 
-            var bgView = new RelativeLayout.LayoutParams(width, height);
-            bgView.AddRule(LayoutRules.AlignParentBottom);
+            var layoutParams = new RelativeLayout.LayoutParams(width, height);
+            layoutParams.AddRule(LayoutRules.AlignParentBottom);
 
             SetContentView(Resource.Layout.activity_web);
             
