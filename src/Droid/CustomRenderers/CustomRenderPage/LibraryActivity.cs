@@ -34,7 +34,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             RequestWindowFeature(WindowFeatures.NoTitle);
             Window.AddFlags(Android.Views.WindowManagerFlags.Fullscreen |
                     Android.Views.WindowManagerFlags.TurnScreenOn);
-            if ((int)global::Android.OS.Build.VERSION.SdkInt >= 21)
+            if (global::Android.OS.Build.VERSION.SdkInt >= global::Android.OS.BuildVersionCodes.Lollipop)
             {
                 var field = typeof(Microsoft.Maui.MauiAppCompatActivity).GetField("statusBarHeight", BindingFlags.NonPublic | BindingFlags.Instance)
                 ?? typeof(Microsoft.Maui.MauiAppCompatActivity).GetField("_statusBarHeight", BindingFlags.NonPublic | BindingFlags.Instance);

@@ -31,7 +31,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
         {
             this.RequestWindowFeature(WindowFeatures.NoTitle);
             this.Window.AddFlags(WindowManagerFlags.Fullscreen | WindowManagerFlags.TurnScreenOn);
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+            if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Lollipop)
             {
                 var field = typeof(MauiAppCompatActivity).GetField("statusBarHeight",
                             BindingFlags.NonPublic | BindingFlags.Instance);
