@@ -31,7 +31,7 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
         {
             this.RequestWindowFeature(WindowFeatures.NoTitle);
             this.Window.AddFlags(WindowManagerFlags.Fullscreen | WindowManagerFlags.TurnScreenOn);
-            if ((int)Android.OS.Build.VERSION.SdkInt >= 21)
+            if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Lollipop)
             {
                 var field = typeof(MauiAppCompatActivity).GetField("statusBarHeight",
                             BindingFlags.NonPublic | BindingFlags.Instance);
@@ -46,8 +46,8 @@ namespace MiroLia.Droid.CustomRenderers.CustomRenderPage
             int width = metrics.WidthPixels;
             int height = metrics.HeightPixels;
 
-            var bgView = new RelativeLayout.LayoutParams(width, height);
-            bgView.AddRule(LayoutRules.AlignParentBottom);
+            var layoutParams = new RelativeLayout.LayoutParams(width, height);
+            layoutParams.AddRule(LayoutRules.AlignParentBottom);
 
             SetContentView(Resource.Layout.activity_web);
             

@@ -47,7 +47,7 @@ namespace MiroLia.Platforms.Android.CustomRenderers.CustomRenderPage
             RequestWindowFeature(WindowFeatures.NoTitle);
             Window.AddFlags(WindowManagerFlags.Fullscreen | WindowManagerFlags.TurnScreenOn);//Delete the space of the status bar at the top
 
-            if ((int)Build.VERSION.SdkInt >= 21)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop)
             {
                 FieldInfo statusBarHeightField = typeof(Microsoft.Maui.MauiAppCompatActivity).GetField("statusBarHeight", BindingFlags.NonPublic | BindingFlags.Instance);
 
@@ -185,17 +185,17 @@ namespace MiroLia.Platforms.Android.CustomRenderers.CustomRenderPage
         }
         async void MWebview_Download(object sender, DownloadEventArgs e)
         {
-            string MitexticFileName = global::Android.Net.Uri.Parse(e.Url).LastPathSegment;
+            string fileName = global::Android.Net.Uri.Parse(e.Url).LastPathSegment;
             try
             {
                 DownloadManager.Request dlRequest = new DownloadManager.Request(global::Android.Net.Uri.Parse(e.Url));
                 var mimeTypeMap = global::Android.Webkit.MimeTypeMap.Singleton;
-                var mimeType = global::Android.Webkit.MimeTypeMap.GetFileExtensionFromUrl(e.Url);
-                var ext = mimeTypeMap.GetMimeTypeFromExtension(mimeType);
-                dlRequest.SetMimeType(ext);
+                var extension = global::Android.Webkit.MimeTypeMap.GetFileExtensionFromUrl(e.Url);
+                var mimeType = mimeTypeMap.GetMimeTypeFromExtension(extension);
+                dlRequest.SetMimeType(mimeType);
                 dlRequest.SetNotificationVisibility(DownloadVisibility.VisibleNotifyCompleted);
-                dlRequest.SetDestinationInExternalPublicDir(global::Android.OS.Environment.DirectoryDownloads, MitexticFileName);
-                dlRequest.SetTitle(MitexticFileName);
+                dlRequest.SetDestinationInExternalPublicDir(global::Android.OS.Environment.DirectoryDownloads, fileName);
+                dlRequest.SetTitle(fileName);
                 dlRequest.SetDescription("Downloading");
                 dlRequest.SetAllowedNetworkTypes(DownloadNetwork.Mobile | DownloadNetwork.Wifi);
                 dlRequest.SetRequiresCharging(false);
@@ -206,7 +206,7 @@ namespace MiroLia.Platforms.Android.CustomRenderers.CustomRenderPage
                     string cookie = Preferences.Get("CookiesOnUrl", string.Empty);
                     dlRequest.AddRequestHeader("cookie", cookie.ToString());
                 }
-                DownloadManager manager = (DownloadManager)((Context)this).GetSystemService(Context.DownloadService);
+                DownloadManager manager = (DownloadManager)this.GetSystemService(Context.DownloadService);
 
                 if (Build.VERSION.SdkInt >= BuildVersionCodes.Q || ContextCompat.CheckSelfPermission(this, global::Android.Manifest.Permission.WriteExternalStorage) == Permission.Granted)
                 {
